@@ -1,0 +1,8 @@
+/*
+ * Empty MonoBehaviour, listed in the Add Component menu under Utilities/HUDFPS.
+ */
+using UnityEngine;
+
+[AddComponentMenu("Utilities/HUDFPS")]
+public class FPSCounter : MonoBehaviour{
+}

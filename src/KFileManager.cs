@@ -1,0 +1,247 @@
+using System;
+using System.IO;
+using UnityEngine;
+
+public class KFileManager
+{
+	private enum MigrateFlags
+	{
+		Merge = 0x1,
+		Priority = 0x2,
+		Replace = 0x4
+	}
+
+	private static string localDocumentsPath;
+
+	private static string backupDocumentsPath;
+
+	private static string serverDocumentsPath;
+
+	static KFileManager()
+	{
+		KFileManager.localDocumentsPath = UnityEngine.Application.persistentDataPath;
+		KFileManager.backupDocumentsPath = KPlatform.backupPath;
+		KFileManager.serverDocumentsPath = string.Empty;
+		if (string.IsNullOrEmpty(KFileManager.backupDocumentsPath))
+		{
+			return;
+		}
+		KFileManager.MigrateProfiles(KFileManager.backupDocumentsPath, KFileManager.localDocumentsPath, KFileManager.MigrateFlags.Priority);
+	}
+
+	private static void MigrateProfiles(string sourcePath, string destPath, KFileManager.MigrateFlags flags)
+	{
+		try
+		{
+			string[] files = KFileUtils.GetFiles(sourcePath, KFileUtils.profilesFileEx);
+			for (int i = 0; i < files.Length; i++)
+			{
+				string text = files[i];
+				string fileName = KFileUtils.GetFileName(text);
+				string text2 = KFileUtils.Combine(destPath, fileName);
+				if (!KFileUtils.Exists(text2) || ((flags & KFileManager.MigrateFlags.Priority) != 0 && KFileUtils.GetLastWriteTime(text2) < KFileUtils.GetLastWriteTime(text)))
+				{
+					byte[] fileBytes = KFileUtils.ReadAllBytes(text);
+					KProfiles kProfiles = KProfiles.Load(fileBytes, false, DateTime.MinValue);
+					if (kProfiles != null)
+					{
+						if ((flags & KFileManager.MigrateFlags.Merge) != 0 && KFileUtils.Exists(text2))
+						{
+							byte[] fileBytes2 = KFileUtils.ReadAllBytes(text2);
+							KProfiles kProfiles2 = KProfiles.Load(fileBytes2, false, DateTime.MinValue);
+							if (kProfiles2 == null)
+							{
+								KLog.LogError("Unable to load dest profiles: " + text2);
+								continue;
+							}
+							kProfiles.Merge(kProfiles2);
+						}
+						using (MemoryStream memoryStream = new MemoryStream())
+						{
+							kProfiles.WriteToStreamAndEncrypt(memoryStream);
+							KFileUtils.WriteAllBytes(text2, memoryStream.ToArray());
+							if ((flags & KFileManager.MigrateFlags.Replace) != 0)
+							{
+								KFileUtils.Move(text, text + "_backup");
+							}
+						}
+					}
+					else
+					{
+						KLog.LogError("Unable to load source profiles: " + text);
+					}
+				}
+			}
+		}
+		catch (Exception ex)
+		{
+			KLog.Log("Error migrating profiles: " + ex.Message);
+		}
+	}
+
+	public static bool Exists(string fileName)
+	{
+		return (!string.IsNullOrEmpty(KFileManager.localDocumentsPath) && KFileUtils.Exists(KFileUtils.Combine(KFileManager.localDocumentsPath, fileName))) || (!string.IsNullOrEmpty(KFileManager.backupDocumentsPath) && KFileUtils.Exists(KFileUtils.Combine(KFileManager.backupDocumentsPath, fileName))) || (!string.IsNullOrEmpty(KFileManager.serverDocumentsPath) && KFileUtils.Exists(KFileUtils.Combine(KFileManager.serverDocumentsPath, fileName)));
+	}
+
+	public static void Delete(string fileName)
+	{
+		if (!string.IsNullOrEmpty(KFileManager.localDocumentsPath))
+		{
+			string text = KFileUtils.Combine(KFileManager.localDocumentsPath, fileName);
+			try
+			{
+				if (KFileUtils.Exists(text))
+				{
+					KFileUtils.Delete(text);
+				}
+			}
+			catch (Exception ex)
+			{
+				KLog.LogError("Failed to delete local file: " + text + ", " + ex.Message);
+			}
+		}
+		if (!string.IsNullOrEmpty(KFileManager.backupDocumentsPath))
+		{
+			string text2 = KFileUtils.Combine(KFileManager.backupDocumentsPath, fileName);
+			try
+			{
+				if (KFileUtils.Exists(text2))
+				{
+					KFileUtils.Delete(text2);
+				}
+			}
+			catch (Exception ex2)
+			{
+				KLog.LogError("Failed to delete backup file: " + text2 + ", " + ex2.Message);
+			}
+		}
+		if (!string.IsNullOrEmpty(KFileManager.serverDocumentsPath))
+		{
+			string text3 = KFileUtils.Combine(KFileManager.serverDocumentsPath, fileName);
+			try
+			{
+				if (KFileUtils.Exists(text3))
+				{
+					KFileUtils.Delete(text3);
+				}
+			}
+			catch (Exception ex3)
+			{
+				KLog.LogError("Failed to delete file from server: " + text3 + ", " + ex3.Message);
+			}
+		}
+	}
+
+	public static byte[] ReadAllBytes(string fileName, bool localPrefer, out bool saveToServer, out DateTime serverDate)
+	{
+		saveToServer = false;
+		serverDate = DateTime.MinValue;
+		if (localPrefer)
+		{
+			return KFileManager.ReadAllBytesLocalOrBackup(fileName);
+		}
+		if (!string.IsNullOrEmpty(KFileManager.serverDocumentsPath))
+		{
+			string text = KFileUtils.Combine(KFileManager.serverDocumentsPath, fileName);
+			try
+			{
+				if (KFileUtils.Exists(text))
+				{
+					saveToServer = true;
+					serverDate = KFileUtils.GetLastWriteTime(text);
+					return KFileUtils.ReadAllBytes(text);
+				}
+			}
+			catch (Exception ex)
+			{
+				KLog.LogError("Failed to load server file: " + text + ", " + ex.Message);
+			}
+		}
+		return null;
+	}
+
+	public static void WriteAllBytes(string fileName, byte[] bytes, ref bool saveToServer, ref DateTime serverDate)
+	{
+		if (!string.IsNullOrEmpty(KFileManager.localDocumentsPath))
+		{
+			string text = KFileUtils.Combine(KFileManager.localDocumentsPath, fileName);
+			try
+			{
+				KFileUtils.WriteAllBytes(text, bytes);
+			}
+			catch (Exception ex)
+			{
+				Debug.LogError("Failed to save local file: " + text + ", " + ex.Message);
+			}
+		}
+		if (!string.IsNullOrEmpty(KFileManager.backupDocumentsPath))
+		{
+			string text2 = KFileUtils.Combine(KFileManager.backupDocumentsPath, fileName);
+			try
+			{
+				KFileUtils.WriteAllBytes(text2, bytes);
+			}
+			catch (Exception ex2)
+			{
+				KLog.LogError("Failed to save backup file: " + text2 + ", " + ex2.Message);
+			}
+		}
+		if (saveToServer && !string.IsNullOrEmpty(KFileManager.serverDocumentsPath))
+		{
+			string text3 = KFileUtils.Combine(KFileManager.serverDocumentsPath, fileName);
+			try
+			{
+				if (!KFileUtils.Exists(text3) || KFileUtils.GetLastWriteTime(text3) < serverDate)
+				{
+					KFileUtils.WriteAllBytes(text3, bytes);
+					serverDate = KFileUtils.GetLastWriteTime(text3);
+					saveToServer = true;
+				}
+				else
+				{
+					saveToServer = false;
+				}
+			}
+			catch (Exception ex3)
+			{
+				KLog.LogError("Failed to save server file: " + text3 + ", " + ex3.Message);
+			}
+		}
+	}
+
+	private static byte[] ReadAllBytesLocalOrBackup(string fileName)
+	{
+		if (!string.IsNullOrEmpty(KFileManager.localDocumentsPath))
+		{
+			string text = KFileUtils.Combine(KFileManager.localDocumentsPath, fileName);
+			try
+			{
+				if (KFileUtils.Exists(text))
+				{
+					return KFileUtils.ReadAllBytes(text);
+				}
+			}
+			catch (Exception ex)
+			{
+				KLog.LogError("Failed to load local file: " + text + ", " + ex.Message);
+			}
+		}
+		if (!string.IsNullOrEmpty(KFileManager.backupDocumentsPath))
+		{
+			string text2 = KFileUtils.Combine(KFileManager.backupDocumentsPath, fileName);
+			try
+			{
+				if (KFileUtils.Exists(text2))
+				{
+					return KFileUtils.ReadAllBytes(text2);
+				}
+			}
+			catch (Exception ex2)
+			{
+				KLog.LogError("Failed to load backup file: " + text2 + ", " + ex2.Message);
+			}
+		}
+		return null;
+	}
+}

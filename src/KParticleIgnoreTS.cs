@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class KParticleIgnoreTS : MonoBehaviour {
+    private double lastTime;
+
+    void Update () {
+        float deltaTime = Time.realtimeSinceStartup - (float)this.lastTime;
+        particleSystem.Simulate(deltaTime, true, false);
+        this.lastTime = Time.realtimeSinceStartup;
+    }
+}

@@ -1,0 +1,21 @@
+using UnityEngine;
+
+public class KPickCharacterCfg : MonoBehaviour
+{
+    public static KPickCharacterCfg Instance;
+    
+    public GameObject players;
+    public Vector3 rot = new Vector3(0f, 180f, 0f);
+    public Vector3 pScale = new Vector3(2.5f, 2.5f, 2.5f);
+    public Vector3 petPos = new Vector3(3f, 0.35f, 12f);
+    public Vector3 playerPos = new Vector3(0f, 0.35f, 15f);
+
+    public float playerOffset = 15f;
+
+    public float changeDuration = 1f;
+
+    void Awake()
+    {
+        Instance = this;
+    }
+}

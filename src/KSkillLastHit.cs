@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class KSkillLastHit : KSkillItem
+{
+	void OnEnable(){
+		skillName = "LastHitSkill";
+    }
+}

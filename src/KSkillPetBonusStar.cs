@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class KSkillPetBonusStar : KSkillItem
+{
+    void OnEnable()
+    {
+		skillName = "PetBonusStarSkill";
+    }
+}

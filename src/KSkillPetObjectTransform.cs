@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class KSkillPetObjectTransform : KSkillItem
+{
+    void OnEnable()
+    {
+		skillName = "PetObjectTransformSkill";
+    }
+}

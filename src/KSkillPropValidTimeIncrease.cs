@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class KSkillPropValidTimeIncrease : KSkillItem
+{
+    void OnEnable()
+    {
+		skillName = "PropTimeIncreaseSkill";
+    }
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class KSkillRecoverAttract : KSkillItem
+{
+    void OnEnable()
+    {
+		skillName = "RecoverAttractSkill";
+		typeOfPlayerSkill = playerSkillType.MagenetWhenRecover;
+    }
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class KSkillRevive : KSkillItem
+{
+    void OnEnable()
+    {
+		skillName = "ReviveSkill";
+        typeOfPlayerSkill = playerSkillType.SecondLife;
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class KSkillRunFaster : KSkillItem
+{
+    void OnEnable()
+    {
+		skillName = "RunFasterSkill";
+    }
+}

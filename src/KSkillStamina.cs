@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class KSkillStamina : KSkillItem
+{
+    void OnEnable(){
+		skillName = "StaminaSkill";
+    }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class KWing : MonoBehaviour
+{
+    public Animation wingAnim;
+
+    void Start()
+    {
+        wingAnim = gameObject.GetComponentInChildren<Animation>();
+    }
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class SKillSkateboard : KSkillItem
+{
+    void OnEnable()
+    {
+        skillName = "SkateboardSkill";
+		typeOfPlayerSkill = playerSkillType.Skateboard;
+    }
+}

@@ -1,0 +1,8 @@
+namespace Xft
+{
+    public enum XCameraShakeType
+    {
+        Spring,
+        Curve
+    }
+}
