@@ -153,7 +153,7 @@ public class KBottomWidget : KNGUIWidget
 	
 	public void ShowShare(KShareWidget.shareType type)
 	{
-		if (KConfig.Instance.platform == KConfig.Platform.android)
+		if (KConfig.Instance.platform == KConfig.GamePlatform.android)
 		{
 			if (KConfig.Instance.version != KConfig.versionEnum.androidDianxin 
 			    && KConfig.Instance.version != KConfig.versionEnum.androidLiantong

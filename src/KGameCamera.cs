@@ -88,7 +88,7 @@ public class KGameCamera : MonoBehaviour
 	/// <param name="rightNow">If set to <c>true</c> right now.</param>
 	/// <param name="init">If set to <c>true</c> init.</param>
 	/// <param name="force">If set to <c>true</c> force.</param>
-	public void ChangeLastState(string defaultState,string replaceState,bool rightNow=false, bool init = false, bool force = false)
+	public void ChangeLastState(string defaultState,string replaceState = "",bool rightNow=false, bool init = false, bool force = false)
 	{
 		force = force || (curCameraConfig.stateName.IndexOf(replaceState) != -1);
 		if (missCameraConfig != null)

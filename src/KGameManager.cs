@@ -622,7 +622,7 @@ public sealed class KGameManager : MonoBehaviour
 		}
 
 
-	public void AddScore(float points, float combo , string styleDescription)
+	public void AddScore(float points, float combo = 1f, string styleDescription = "")
 	{
 
 		_gameScore += (points * combo * _petScoreCombo); //加分

@@ -568,7 +568,7 @@ public class KGameModeQinZi : KIGameMode
 		switch (collectItem.collectItemType)
 		{
 		//金钱、磁铁等
-        case KItemCollectable.CollectType.Coin:
+        case KItemCollectable.CollectType.Normal:
         case KItemCollectable.CollectType.Magnet:
         case KItemCollectable.CollectType.pullUpToJumpFar:
         case KItemCollectable.CollectType.pullUpToJumpHigh:

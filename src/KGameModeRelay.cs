@@ -514,7 +514,7 @@ public class KGameModeRelay : KIGameMode {
 			return;
 		}
 
-		if(collectItem.collectItemType!=KItemCollectable.CollectType.Clothes
+		if(collectItem.collectItemType!=KItemCollectable.CollectType.Normal
 		   && collectItem.collectItemType!=KItemCollectable.CollectType.Magnet
 		   && collectItem.collectItemType!=KItemCollectable.CollectType.pullUpToJumpFar
 		   && collectItem.collectItemType!=KItemCollectable.CollectType.pullUpToJumpHigh

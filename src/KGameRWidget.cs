@@ -50,7 +50,7 @@ public class KGameRWidget : KNGUIWidget
 
     }
 
-    public void PlayerChange(string playerName, bool isLock)
+    public void PlayerChange(string playerName, bool isLock = false)
     {
         if(_playerBar == null)
             AddPlayerBar(20f, isLock, playerName);        

@@ -2228,7 +2228,7 @@ public class KIGameMode {
 			return;
 		}
 
-		if (playerSkillLose != KSkillItem.playerSkillType.none)
+		if (playerSkillLose != KSkillItem.playerSkillType.None)
 		{
 			CheckPlayerSkill(SkillCondition.None, true);
 			return;

@@ -811,7 +811,7 @@ public class KNGUIUtils : MonoBehaviour {
 	public static void SetPriceSprite(ref UISprite sprite, KShopProduct.MoneyType type){
 		string name = "58";
 		switch(type){
-		case KShopProduct.MoneyType.None:
+		case KShopProduct.MoneyType.Coin:
 			name = "58";
 			break;
 			

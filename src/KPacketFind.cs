@@ -12,7 +12,8 @@ public class KPacketFind : KNetPacket
 		DaySign 	= 0x0010,
 		Notice		= 0x0020,
 		Ranking		= 0x0040,
-		Achievement 	= 0x0080
+		Achievement 	= 0x0080,
+		FindAll		= 0x00FF
 	}
 	
 	// packet key

@@ -1,5 +1,3 @@
-using com.u6.framework;
-using com.u6.framework.user;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

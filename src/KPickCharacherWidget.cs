@@ -1,5 +1,3 @@
-using com.u6.framework;
-using com.u6.framework.user;
 using Holoville.HOTween;
 using Holoville.HOTween.Core;
 using UnityEngine;

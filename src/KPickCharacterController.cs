@@ -1,7 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using com.u6.framework;
-using com.u6.framework.user;
 
 using Holoville.HOTween;
 using Holoville.HOTween.Path;
@@ -68,7 +66,7 @@ public class KPickCharacterController : KNGUIController
                     this._playerOffset = 0;
                 }
 
-                Transform tran = com.u6.framework.KPlayerManager.Instance.GetPlayerModelWithAdvance(this._playerArr[i].itemName).transform;
+                Transform tran = KPlayerManager.Instance.GetPlayerModelWithAdvance(this._playerArr[i].itemName).transform;
                 Vector3 pos = KPickCharacterCfg.Instance.playerPos + new Vector3((i / 2 - this.currentIndex) * KPickCharacterCfg.Instance.playerOffset + this._playerOffset, 0, 0);
                 this._playerTrans[i] = KNGUIUtils.ChangeTransform(tran, pos, KPickCharacterCfg.Instance.rot, KPickCharacterCfg.Instance.pScale, this._playerAnchor);
 
@@ -77,7 +75,7 @@ public class KPickCharacterController : KNGUIController
 
 
             //幽灵的特殊处理。不在shop表的playerlist里。（测试人员抓bug遇到的）
-            Transform tran0 = com.u6.framework.KPlayerManager.Instance.GetPlayerModelWithAdvance("Player_13").transform;
+            Transform tran0 = KPlayerManager.Instance.GetPlayerModelWithAdvance("Player_13").transform;
             Vector3 pos0 = KPickCharacterCfg.Instance.playerPos + new Vector3((4 - this.currentIndex) * KPickCharacterCfg.Instance.playerOffset + this.playerOffset * 2, 0, 0);
             KNGUIUtils.ChangeTransform(tran0, pos0, KPickCharacterCfg.Instance.rot, KPickCharacterCfg.Instance.pScale, this._playerAnchor);
 

@@ -547,7 +547,7 @@ public class KPlayerModel : MonoBehaviour
     }
 
     #region module
-    public GameObject SetModule(string name, bool active)
+    public GameObject SetModule(string name, bool active = true)
     {
         transform.localPosition = Vector3.zero;
         gameO = modules[name] as GameObject;

@@ -1,6 +1,4 @@
 using UnityEngine;
-using com.u6.framework;
-using com.u6.framework.user;
 
 /// <summary>
 /// 排行榜的一个真实玩家

@@ -51,7 +51,7 @@ public class TransformUtils
         return null;
     }
 
-    public static GameObject Instantiate(GameObject prefab, Transform parent)
+    public static GameObject Instantiate(GameObject prefab, Transform parent = null)
     {
         if (prefab)
         {

@@ -1,0 +1,76 @@
+// The host's part of the start: it boots the stand-in engine with the launch script, runs the
+// frames, and turns typed lines into input: click NAME, type NAME TEXT, swipe left|right|up|down,
+// wait SECONDS, show, quit.
+using System;
+using System.Globalization;
+using UnityEngine;
+
+static class Program
+{
+	static int Main()
+	{
+		Engine.Reset();
+		new GameObject("KLaunch").AddComponent<KLaunch>();
+		Engine.Run(1f);
+
+		string line;
+		while (!Engine.quitRequested && (line = Console.ReadLine()) != null)
+		{
+			string[] words = line.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
+			if (words.Length == 0 || words[0].StartsWith("#"))
+				continue;
+			switch (words[0])
+			{
+			case "show":
+				Console.WriteLine(UICamera.Show());
+				break;
+			case "wait":
+				Engine.Run(float.Parse(words[1], CultureInfo.InvariantCulture));
+				break;
+			case "click":
+				Click(line.Trim().Substring(6).Trim());
+				break;
+			case "type":
+				GameObject input = UICamera.Find(words[1]);
+				if (input == null)
+					Console.WriteLine("no " + words[1]);
+				else
+					UICamera.Type(input, words.Length > 2 ? words[2] : string.Empty);
+				Engine.Frame();
+				break;
+			case "swipe":
+				Swipe(words[1]);
+				break;
+			case "quit":
+				return 0;
+			default:
+				Console.WriteLine("unknown: " + line);
+				break;
+			}
+		}
+		return 0;
+	}
+
+	static void Click(string name)
+	{
+		GameObject go = UICamera.Find(name);
+		if (go == null || !UICamera.Click(go))
+			Console.WriteLine("no " + name);
+		Engine.Frame();
+	}
+
+	static void Swipe(string direction)
+	{
+		Vector2 centre = new Vector2(Screen.width / 2f, Screen.height / 2f);
+		Vector2 way;
+		switch (direction)
+		{
+		case "left": way = new Vector2(-200, 0); break;
+		case "right": way = new Vector2(200, 0); break;
+		case "up": way = new Vector2(0, 200); break;
+		case "down": way = new Vector2(0, -200); break;
+		default: Console.WriteLine("unknown: swipe " + direction); return;
+		}
+		Engine.Drag(centre, centre + way);
+	}
+}
