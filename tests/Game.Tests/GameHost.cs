@@ -1,6 +1,8 @@
 // The tests' host: one fresh save folder for the whole run (the game keeps its loaded save in
-// statics for the session, as it does on a phone), and the stand-in engine, one test at a time.
+// statics for the session, as it does on a phone), the game started as the start program starts
+// it, and the start program itself, run with typed lines in a save folder of its own.
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Runtime.CompilerServices;
 using UnityEngine;
@@ -22,5 +24,45 @@ static class GameHost
 	public static T Spawn<T>(string path) where T : Component
 	{
 		return (UnityEngine.Object.Instantiate(Resources.Load(path)) as GameObject).GetComponent<T>();
+	}
+
+	// Starts the game as the start program does, up to the title screen.
+	public static void Boot()
+	{
+		Engine.Reset();
+		new GameObject("KLaunch").AddComponent<KLaunch>();
+		Engine.Run(1f);
+	}
+
+	// Clicks the active object of that name or path, then lets the given game time pass.
+	public static void Click(string name, float wait = 1f)
+	{
+		GameObject go = UICamera.Find(name);
+		Assert.True(go != null, "no active " + name + " on:\n" + UICamera.Show());
+		Assert.True(UICamera.Click(go), name + " takes no click");
+		Engine.Run(wait);
+	}
+
+	// Runs the start program in a save folder with the typed lines; gives what it printed.
+	public static string RunExample(string saveDir, params string[] lines)
+	{
+		var start = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Example.dll"))
+		{
+			RedirectStandardInput = true,
+			RedirectStandardOutput = true,
+			RedirectStandardError = true,
+			WorkingDirectory = AppContext.BaseDirectory,
+		};
+		start.Environment["GAME_SAVE_DIR"] = saveDir;
+		using (Process p = Process.Start(start))
+		{
+			p.StandardInput.Write(string.Join("\n", lines) + "\n");
+			p.StandardInput.Close();
+			p.ErrorDataReceived += (s, e) => { };
+			p.BeginErrorReadLine();
+			string output = p.StandardOutput.ReadToEnd();
+			p.WaitForExit();
+			return output;
+		}
 	}
 }
