@@ -42,12 +42,15 @@ static class Program
 				Swipe(words[1]);
 				break;
 			case "quit":
+				Engine.Reset();
 				return 0;
 			default:
 				Console.WriteLine("unknown: " + line);
 				break;
 			}
 		}
+		// quitting destroys every object, as the engine does (OnDisable saves the game)
+		Engine.Reset();
 		return 0;
 	}
 

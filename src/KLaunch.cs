@@ -60,12 +60,19 @@ public class KLaunch : MonoBehaviour
 	{
 		List<GameObject> roots = new List<GameObject>();
 		GameObject scene = Resources.Load(ScenePath + sceneName) as GameObject;
+		// copied whole, so references between the scene's objects point at the copies; each object
+		// wakes as it becomes a root
+		scene.SetActive(false);
+		scene = Instantiate(scene) as GameObject;
 		foreach (Transform child in scene.transform)
 		{
-			GameObject go = Instantiate(child.gameObject) as GameObject;
-			go.name = child.name;
-			roots.Add(go);
+			roots.Add(child.gameObject);
 		}
+		foreach (GameObject go in roots)
+		{
+			go.transform.parent = null;
+		}
+		Destroy(scene);
 		return roots;
 	}
 }
