@@ -70,8 +70,9 @@ static class Program
 		{
 		case "left": way = new Vector2(-200, 0); break;
 		case "right": way = new Vector2(200, 0); break;
-		case "up": way = new Vector2(0, 200); break;
-		case "down": way = new Vector2(0, -200); break;
+		// a finger's stroke is never quite straight
+		case "up": way = new Vector2(10, 200); break;
+		case "down": way = new Vector2(10, -200); break;
 		default: Console.WriteLine("unknown: swipe " + direction); return;
 		}
 		Engine.Drag(centre, centre + way);

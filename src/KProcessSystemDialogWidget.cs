@@ -47,7 +47,7 @@ public class KProcessSystemDialogWidget : KNGUIWidget
 
         KNGUIConfigs.missionShareName = this.currentMission.missionName;
 
-        KShareWidget _share = KNGUIController.Instance.CreateWidget("KShareWidget", false) as KShareWidget;
+        KShareWidget _share = KNGUIController.Instance.CreateWidget("KShareWidget", false, false) as KShareWidget;
 
 
         if (_share != null)

@@ -74,7 +74,7 @@ public class KShareWidget : KNGUIWidget
 				{
 					this._shareStr = "哈哈，我刚刚在《爸爸去哪儿2》里获得了" + KNGUIConfigs.missionShareName + "的称号！简直酷到没朋友！小伙伴们还在等什么？快来跟我一起出任CEO，迎娶白富美，走向人生的巅峰吧！";
 				}
-				this._shareType = KShareWidget.shareType.score;
+				this._shareType = KShareWidget.shareType.mission;
 				break;
 			case KShareWidget.shareType.parent_chicken:
 				this._shareStr = "快来吧！《爸爸去哪儿2》推出亲子模式啦！星爸萌娃齐上阵，让你体验超炫酷的游戏体验！";

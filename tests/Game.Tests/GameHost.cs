@@ -4,6 +4,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Reflection;
 using System.Runtime.CompilerServices;
 using UnityEngine;
 using Xunit;
@@ -26,8 +27,20 @@ static class GameHost
 		return (UnityEngine.Object.Instantiate(Resources.Load(path)) as GameObject).GetComponent<T>();
 	}
 
-	// Starts the game as the start program does, up to the title screen.
+	// Starts the game as the start program does, up to the title screen, as a new install: a new
+	// save, and the in-memory state a new process starts with.
 	public static void Boot()
+	{
+		Engine.Reset();
+		if (Directory.Exists(SaveDir))
+			Directory.Delete(SaveDir, true);
+		typeof(KGameState).GetField("g_persistentProfiles", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		KMainWidget.playTime = 0;
+		Restart();
+	}
+
+	// Starts the game again on the save as it stands.
+	public static void Restart()
 	{
 		Engine.Reset();
 		new GameObject("KLaunch").AddComponent<KLaunch>();

@@ -11,23 +11,32 @@ public class RunTests : System.IDisposable
 			KIGameMode.Instance.BreakGame();
 	}
 
+	string selectedPlayer, selectedPet;
+
 	public void Dispose()
 	{
 		QuitRun();
+		if (selectedPlayer != null)
+		{
+			KUser.selectPlayer = selectedPlayer;
+			KUser.selectPet = selectedPet;
+		}
 	}
 
-	// Starts "level 1" with the chosen character (the main screen selects one; Player_01 on a
-	// fresh save) and lets the intro camera and the start sprint pass. A guided player has
-	// finished the first (guided) run, which brings the pause screen's exit button and no
-	// revive guide.
-	static KPlayer StartRun(bool guided = false)
+	// Starts "level 1" with Player_01 and no pet chosen (as on the main screen; the choice the
+	// save had comes back after the test) and lets the intro camera and the start sprint pass.
+	// A guided player has finished the first (guided) run, which brings the pause screen's exit
+	// button and no revive guide.
+	KPlayer StartRun(bool guided = false)
 	{
 		QuitRun();
 		GameHost.Boot();
 		if (guided)
 			KUser.gameGuided = true;
-		if (string.IsNullOrEmpty(KUser.selectPlayer))
-			KPurchasingItemManager.Instance.currentSelectedPlayer = "Player_01";
+		selectedPlayer = KUser.selectPlayer;
+		selectedPet = KUser.selectPet;
+		KPurchasingItemManager.Instance.currentSelectedPlayer = "Player_01";
+		KUser.selectPet = string.Empty;
 		KLevelManager.Instance.loadLevelName = "level 1";
 		KLevelManager.Instance.StartLevel();
 		Run(9f);
@@ -64,7 +73,7 @@ public class RunTests : System.IDisposable
 	{
 		for (int i = 0; i < 300 && UICamera.Find("KReviveAndroidWidget(Clone)") == null; i++)
 			Run(0.5f);
-		Assert.True(UICamera.Find("KReviveAndroidWidget(Clone)") != null, "mode " + KIGameMode.Instance.state + " hp " + KPlayer.Instance.hpCur + " gs " + KGameManager.Instance.gameState + " t " + Time.time + "\n" + UICamera.Show());
+		Assert.True(UICamera.Find("KReviveAndroidWidget(Clone)") != null, "no revive screen:\n" + UICamera.Show());
 		Run(1f);
 	}
 
@@ -223,24 +232,27 @@ public class RunTests : System.IDisposable
 		KPlayer player = StartRun(true);
 		RunToGameOver();
 		int price = (int)KShop.Instance.GetProduct("revive").currentPrice;
+		int coins = KGameState.Coin;
 		KGameState.Coin = price - 1;
 		GameHost.Click("superRevive", 1f);
 		Assert.NotNull(UICamera.Find("KDialogWidget(Clone)"));
 		GameHost.Click("okButton", 1f);
 		GameHost.Click("goonButton", 1f);
 		Assert.Equal(price - 1, KGameState.Coin);
+		KGameState.Coin = coins;
 		Assert.NotNull(UICamera.Find("KReviveAndroidWidget(Clone)"));
 		Assert.Equal(0f, player.hpCur);
 		Assert.NotEqual(1, KIGameMode.Instance.state);
 	}
 
 	[Fact]
-	public void DecliningTheReviveEndsWithScoreCoinsAndTheHighScoreSaved()
+	public void DecliningTheReviveEndsWithScoreCoinsAndTheHighScoreSavedThenReturnsViaTheRoute()
 	{
 		StartRun(true);
 		RunToGameOver();
 		int coins = KGameState.Coin;
 		int highScore = KUser.highScore;
+		float level = KUser.userLevel;
 		GameHost.Click("KReviveAndroidWidget(Clone)/returnButton", 6f);
 		Assert.Null(UICamera.Find("KReviveAndroidWidget(Clone)"));
 		Assert.NotNull(UICamera.Find("KGameEndWidget(Clone)"));
@@ -250,7 +262,12 @@ public class RunTests : System.IDisposable
 		Assert.Equal(KGameManager.Instance.gameCoin.ToString(), Label("KGameEndWidget(Clone)/middle/coinLabel"));
 		Assert.Equal(coins + KGameManager.Instance.gameCoin, KGameState.Coin);
 		Assert.Equal(Mathf.Max(highScore, score), KUser.highScore);
+		Assert.True(KUser.userLevel > level, "the score's experience is added");
 		Assert.False(KIGameMode.Instance.isInGame);
+		GameHost.Click("KBottomWidget(Clone)/middle/returnButton", 2f);
+		Assert.Equal(KGameTempData.Instance.totalDistance + "米", Label("KRouteWidget(Clone)/middle/distanceLabel"));
+		GameHost.Click("KRouteWidget(Clone)/middle/returnButton", 2f);
+		Assert.NotNull(UICamera.Find("KMainWidget(Clone)"));
 		// quitting the game writes the save
 		Engine.Reset();
 		Assert.Equal(KGameState.Coin, KProfiles.Load().coin);
