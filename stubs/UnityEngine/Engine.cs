@@ -22,9 +22,11 @@ namespace UnityEngine
 		// to the start.
 		public static void Reset()
 		{
-			foreach (GameObject go in objects.ToArray())
-				if (go.transform.parentTransform == null)
-					DestroyNow(go);
+			// newest first, as the objects of the last scene loaded go before those kept from the launch
+			GameObject[] all = objects.ToArray();
+			for (int i = all.Length - 1; i >= 0; i--)
+				if (all[i].transform.parentTransform == null)
+					DestroyNow(all[i]);
 			objects.Clear();
 			behaviours.Clear();
 			pendingDestroys.Clear();
