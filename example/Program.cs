@@ -1,6 +1,6 @@
 // The host's part of the start: it boots the stand-in engine with the launch script, runs the
 // frames, and turns typed lines into input: click NAME, type NAME TEXT, swipe left|right|up|down,
-// wait SECONDS, show, quit.
+// wait SECONDS, show, quit. A click on an object outside the UI is a tap on the screen where it shows.
 using System;
 using System.Globalization;
 using UnityEngine;
@@ -57,9 +57,41 @@ static class Program
 	static void Click(string name)
 	{
 		GameObject go = UICamera.Find(name);
-		if (go == null || !UICamera.Click(go))
+		if (go != null && go.GetComponentInParent<UIRoot>() == null && Camera.main != null)
+			Tap(Nearest(go));
+		else if (go == null || !UICamera.Click(go))
 			Console.WriteLine("no " + name);
 		Engine.Frame();
+	}
+
+	// Of the active objects outside the UI named as go is, the nearest one in front of the camera:
+	// the one a player sees and taps.
+	static GameObject Nearest(GameObject go)
+	{
+		GameObject best = go;
+		float bestZ = float.MaxValue;
+		foreach (UnityEngine.Object o in UnityEngine.Object.FindObjectsOfType(typeof(GameObject)))
+		{
+			GameObject other = (GameObject)o;
+			float z = Camera.main.WorldToScreenPoint(other.transform.position).z;
+			if (other.name == go.name && z > 0f && z < bestZ && other.GetComponentInParent<UIRoot>() == null)
+			{
+				best = other;
+				bestZ = z;
+			}
+		}
+		return best;
+	}
+
+	// A finger's tap on the screen where the object shows (the middle of its box, if it has one):
+	// press, a frame, release.
+	static void Tap(GameObject go)
+	{
+		BoxCollider box = go.GetComponent<BoxCollider>();
+		Vector3 at = Camera.main.WorldToScreenPoint(box != null ? go.transform.TransformPoint(box.center) : go.transform.position);
+		Input.SetMouse(at, true);
+		Engine.Frame();
+		Input.SetMouse(at, false);
 	}
 
 	static void Swipe(string direction)

@@ -354,7 +354,7 @@ public class KBossBigChicken : KIBoss
             Debug.Log(gameO.name);
             switch (gameO.name)
             {
-                case "chickenBlack(Clone)":
+                case "chickenBlack":
                     gameO.transform.forward = _transform.forward*-1;
                     if (KGameState.GetInt("chickenBlackTip" + test) < 1 && !isTipOnce)
                     {
@@ -363,7 +363,7 @@ public class KBossBigChicken : KIBoss
                         isTipOnce = true;
                     }
                     break;
-                case "chickenWhite(Clone)":
+                case "chickenWhite":
                     gameO.transform.forward = _transform.forward;
                     if (KGameState.GetInt("chickenWhiteTip" + test) < 1 && !isTipOnce)
                     {
@@ -372,7 +372,7 @@ public class KBossBigChicken : KIBoss
                         isTipOnce = true;
                     }
                     break;
-                case "chickenGold(Clone)":
+                case "chickenGold":
                     gameO.transform.forward = _transform.forward;
                     if (KGameState.GetInt("chickenGoldTip" + test) < 1 && !isTipOnce)
                     {

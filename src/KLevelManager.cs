@@ -84,7 +84,8 @@ public class KLevelManager : MonoBehaviour
 		}
 
 		loadLevelName = levelName;
-		KLaunch.LoadLevel("gameScene");
+		// a parent-mode level plays in a scene of its own, named after its levelName (the boss, the car track)
+		KLaunch.LoadLevel(loadLevel is KLevelChicken ? loadLevel.levelName : "gameScene");
 	}
 
 	void Awake()

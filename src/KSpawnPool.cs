@@ -442,6 +442,7 @@ public sealed class KSpawnPool : MonoBehaviour {
                 return ;
             }
         }
+        gameObj.transform.parent = null;
         Destroy(gameObj);
 	}
 	
