@@ -13,7 +13,6 @@ public class CharacterTests
 		KShopPlayer player = pick();
 		string chosen = KUser.selectPlayer;
 		KUser.selectPlayer = player.itemName;
-		KMainWidget.playTime = 0; // after a few runs the main screen would show a locked character first
 		GameHost.Click("startButton", 2);
 		GameHost.Click("getButton", 2);
 		if (UICamera.Find("KItemDialogWidget(Clone)") != null)

@@ -31,6 +31,9 @@ static class GameHost
 	// save, and the in-memory state a new process starts with.
 	public static void Boot()
 	{
+		// a run left going keeps the mode's handlers on static events: end it as quitting does
+		if (KIGameMode.Instance != null && KIGameMode.Instance.isInGame && KPlayer.Instance)
+			KIGameMode.Instance.BreakGame();
 		Engine.Reset();
 		if (Directory.Exists(SaveDir))
 			Directory.Delete(SaveDir, true);
@@ -45,6 +48,19 @@ static class GameHost
 		Engine.Reset();
 		new GameObject("KLaunch").AddComponent<KLaunch>();
 		Engine.Run(1f);
+	}
+
+	// The open screen of that class, or null.
+	public static T Open<T>() where T : Component
+	{
+		GameObject go = UICamera.Find(typeof(T).Name + "(Clone)");
+		return go != null ? go.GetComponent<T>() : null;
+	}
+
+	// The text of the active label of that name or path.
+	public static string Text(string path)
+	{
+		return UICamera.Find(path).GetComponent<UILabel>().text;
 	}
 
 	// Clicks the active object of that name or path, then lets the given game time pass.

@@ -1,28 +1,16 @@
 using UnityEngine;
 using Xunit;
+using static GameHost;
 
 // Items, skills, pets and mini games in a run. Once level 2 is open, the piece after the start
 // piece leads into the item track (Resources/Prefabs/Terrain/ItemPieces): one piece per item, then
 // the move-mode pieces, the bonus letters and the mini games.
-public class ItemTests : System.IDisposable
+public class ItemTests
 {
-	// A run left going keeps the mode's handlers on the static item events: end it as quitting does.
-	static void QuitRun()
-	{
-		if (KIGameMode.Instance != null && KIGameMode.Instance.isInGame && KPlayer.Instance)
-			KIGameMode.Instance.BreakGame();
-	}
-
-	public void Dispose()
-	{
-		QuitRun();
-	}
-
 	// A new save with level 2 open (unless asked otherwise), the character and pet chosen, and the
 	// run started and past its intro.
 	static KPlayer StartRun(string player = "Player_01", string pet = "", bool level2Open = true)
 	{
-		QuitRun();
 		GameHost.Boot();
 		KUser.gameGuided = true;
 		KGameState.SetInt("lv_level 2", level2Open ? 1 : 0);
@@ -78,11 +66,6 @@ public class ItemTests : System.IDisposable
 		return UICamera.Show().Contains("KGameLWidget(Clone)/itemDurationBar/Background [sprite " + icon + "]");
 	}
 
-	static string Label(string path)
-	{
-		return UICamera.Find(path).GetComponent<UILabel>().text;
-	}
-
 	static float Speed { get { return KPlayer.Instance.kPlayerController.speed; } }
 
 	static float BaseSpeed { get { return KPlayer.Instance.playerPro.playerSpeed; } }
@@ -94,7 +77,6 @@ public class ItemTests : System.IDisposable
 	[Fact]
 	public void BoostersBoughtBeforeTheRunTakeEffectAtTheStart()
 	{
-		QuitRun();
 		GameHost.Boot();
 		KUser.selectPlayer = "Player_01";
 		GameHost.Click("startButton");
@@ -207,7 +189,7 @@ public class ItemTests : System.IDisposable
 		KIGameMode.HPChangeEvent -= onHp;
 		Assert.Equal(player.hpHitLossRatio, lost);
 		Assert.Equal(player.hpMax, player.hpCur, 0);
-		Assert.StartsWith(player.hpMax + "/", Label("KGameTLWidget(Clone)/middle/hpLabel"));
+		Assert.StartsWith(player.hpMax + "/", Text("KGameTLWidget(Clone)/middle/hpLabel"));
 	}
 
 	[Fact]
@@ -329,9 +311,9 @@ public class ItemTests : System.IDisposable
 	{
 		KPlayer player = StartRun();
 		RunTo("itemBonusTime1");
-		RunUntil(() => Label("KGameTLWidget(Clone)/bonesTimeBg/bonusTimeLabel") == "BONustime", 5f);
+		RunUntil(() => Text("KGameTLWidget(Clone)/bonesTimeBg/bonusTimeLabel") == "BONustime", 5f);
 		RunUntil(() => KMiniGameManager.Instance.isInMiniGame, 12f);
-		Assert.Equal("bonustime", Label("KGameTLWidget(Clone)/bonesTimeBg/bonusTimeLabel"));
+		Assert.Equal("bonustime", Text("KGameTLWidget(Clone)/bonesTimeBg/bonusTimeLabel"));
 	}
 
 	[Fact]

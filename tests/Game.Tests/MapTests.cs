@@ -1,33 +1,13 @@
 using UnityEngine;
 using Xunit;
+using static GameHost;
 
-public class MapTests : System.IDisposable
+public class MapTests
 {
-	static T Open<T>() where T : Component
-	{
-		GameObject go = UICamera.Find(typeof(T).Name + "(Clone)");
-		return go != null ? go.GetComponent<T>() : null;
-	}
-
-	// A run left going keeps its handlers on static events; end it as the pause screen's exit does.
-	static void QuitRun()
-	{
-		if (KIGameMode.Instance != null && KIGameMode.Instance.isInGame && KPlayer.Instance)
-			KIGameMode.Instance.BreakGame();
-	}
-
-	public void Dispose()
-	{
-		QuitRun();
-	}
-
 	// Title, daily sign-in, main screen; then the main screen's start opens the map when asked.
 	static void ToMainScreen(bool map = false)
 	{
-		QuitRun();
 		GameHost.Boot();
-		// other tests may leave a locked character chosen, whose start asks to buy it first
-		KUser.selectPlayer = "Player_01";
 		GameHost.Click("startButton");
 		GameHost.Click("getButton");
 		if (Open<KItemDialogWidget>() != null)

@@ -5,20 +5,10 @@ using System.Net;
 using System.Net.Sockets;
 using UnityEngine;
 using Xunit;
+using static GameHost;
 
 public class MissionTests
 {
-	static T Open<T>() where T : Component
-	{
-		GameObject go = UICamera.Find(typeof(T).Name + "(Clone)");
-		return go != null ? go.GetComponent<T>() : null;
-	}
-
-	static string Text(string path)
-	{
-		return UICamera.Find(path).GetComponent<UILabel>().text;
-	}
-
 	// The reward list's row whose buttons are named after this index.
 	static KRewardItem Row(int index)
 	{

@@ -1,29 +1,17 @@
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static GameHost;
 
 // The parent-mode levels started from the parent-mode map: the boss chicken fight ("level 101")
 // and the car ("level 102"). Both end on the parent-mode end screen, whose stars give evolution
 // materials kept in the save.
-public class ModeTests : System.IDisposable
+public class ModeTests
 {
-	// A run left going keeps its handlers on static events; end it as the pause screen's exit does.
-	static void QuitRun()
-	{
-		if (KIGameMode.Instance != null && KIGameMode.Instance.isInGame && KPlayer.Instance)
-			KIGameMode.Instance.BreakGame();
-	}
-
-	public void Dispose()
-	{
-		QuitRun();
-	}
-
 	// From a new save (changed first as asked) to the parent-mode map, opened as the character
 	// screen's 前往 opens it; turns to the card and starts it, then lets the intro pass.
 	static void StartFromParentMap(int card, System.Action change = null)
 	{
-		QuitRun();
 		GameHost.Boot();
 		KUser.selectPlayer = "Player_01";
 		GameHost.Click("startButton");
@@ -60,17 +48,12 @@ public class ModeTests : System.IDisposable
 		return Object.FindObjectsOfType(typeof(T)).Cast<T>().ToArray();
 	}
 
-	static string Label(string path)
-	{
-		return UICamera.Find(path).GetComponent<UILabel>().text;
-	}
-
 	// The first-tier evolution materials the end screen gave: its stars' rewards and what its
 	// treasure boxes held of that tier.
 	static int Gained()
 	{
 		int stars = Enumerable.Range(1, 3).Count(i => UICamera.Find("KParentGameEndWidget(Clone)/center/scoreBg/star" + i) != null);
-		string boxes = Label("KParentGameEndWidget(Clone)/middle/boxNum1");
+		string boxes = Text("KParentGameEndWidget(Clone)/middle/boxNum1");
 		return KLevelManager.Instance.loadLevel.starRewards.Take(stars).Sum(r => r.count) + (boxes.Length > 1 ? int.Parse(boxes.Substring(1)) : 0);
 	}
 
@@ -81,8 +64,8 @@ public class ModeTests : System.IDisposable
 		Assert.IsType<KGameModeQinZi>(KIGameMode.Instance);
 		int materials = KGameState.EvolutionMatLv1;
 		Engine.Run(3f);
-		Assert.Equal("100/[FF9000]100[-]", Label("KGameBWidget(Clone)/middle/hpLabel"));
-		Assert.True(int.Parse(Label("KGameTRWidget(Clone)/middle/timeLabel/intLabel")) < 90);
+		Assert.Equal("100/[FF9000]100[-]", Text("KGameBWidget(Clone)/middle/hpLabel"));
+		Assert.True(int.Parse(Text("KGameTRWidget(Clone)/middle/timeLabel/intLabel")) < 90);
 		Assert.NotNull(UICamera.Find("KGameTWidget(Clone)/hand"));
 
 		// once it can be tapped, a tap on the boss makes it lay its chickens at once, the first of a
@@ -90,7 +73,7 @@ public class ModeTests : System.IDisposable
 		int laid = Live<KItemObstacle>().Length;
 		Tap(KBossBigChicken.Instance);
 		Assert.True(Live<KItemObstacle>().Length > laid);
-		Assert.Contains(Label("KGameGuideWidgetB(Clone)/middle/contentLabel"), new[] { "撞白鸡，把它踢回大母鸡", "躲开黑鸡", "撞金鸡得宝箱" });
+		Assert.Contains(Text("KGameGuideWidgetB(Clone)/middle/contentLabel"), new[] { "撞白鸡，把它踢回大母鸡", "躲开黑鸡", "撞金鸡得宝箱" });
 
 		// the player kicks the white ones back at it; past half its life it throws eggs, and a tapped
 		// egg flies back and hits it
@@ -100,10 +83,10 @@ public class ModeTests : System.IDisposable
 				Tap(egg);
 			Engine.Run(0.5f);
 		}
-		Assert.Equal("0/[FF9000]100[-]", Label("KGameBWidget(Clone)/middle/hpLabel"));
+		Assert.Equal("0/[FF9000]100[-]", Text("KGameBWidget(Clone)/middle/hpLabel"));
 		Engine.Run(5f);
 		Assert.NotNull(UICamera.Find("KParentGameEndWidget(Clone)/center/scoreBg/star3"));
-		Assert.Equal("x3", Label("KParentGameEndWidget(Clone)/middle/starNum3"));
+		Assert.Equal("x3", Text("KParentGameEndWidget(Clone)/middle/starNum3"));
 		int gained = Gained();
 		Assert.Equal(materials + gained, KGameState.EvolutionMatLv1);
 
@@ -137,7 +120,7 @@ public class ModeTests : System.IDisposable
 
 		for (int i = 0; i < 100 && UICamera.Find("KParentGameEndWidget(Clone)") == null; i++)
 			Engine.Run(1f);
-		Assert.Equal("00", Label("KGameTRWidget(Clone)/middle/timeLabel/intLabel"));
+		Assert.Equal("00", Text("KGameTRWidget(Clone)/middle/timeLabel/intLabel"));
 		Engine.Run(5f);
 		int gained = Gained();
 		Assert.True(gained > 0);

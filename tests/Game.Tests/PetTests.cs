@@ -11,7 +11,6 @@ public class PetTests
 	{
 		GameHost.Boot();
 		KUser.selectPlayer = "Player_01";
-		KMainWidget.playTime = 0; // after a few runs the main screen would show a locked character first
 		GameHost.Click("startButton", 2);
 		GameHost.Click("getButton", 2);
 		if (UICamera.Find("KItemDialogWidget(Clone)") != null)

@@ -1,40 +1,18 @@
 using UnityEngine;
 using Xunit;
+using static GameHost;
 
-public class RunTests : System.IDisposable
+public class RunTests
 {
-	// A run left going keeps the mode's handlers on the static item events, so the next run would
-	// take every hit twice: end it as quitting from the pause screen does.
-	static void QuitRun()
-	{
-		if (KIGameMode.Instance != null && KIGameMode.Instance.isInGame && KPlayer.Instance)
-			KIGameMode.Instance.BreakGame();
-	}
-
-	string selectedPlayer, selectedPet;
-
-	public void Dispose()
-	{
-		QuitRun();
-		if (selectedPlayer != null)
-		{
-			KUser.selectPlayer = selectedPlayer;
-			KUser.selectPet = selectedPet;
-		}
-	}
-
-	// Starts "level 1" with Player_01 and no pet chosen (as on the main screen; the choice the
-	// save had comes back after the test) and lets the intro camera and the start sprint pass.
+	// Starts "level 1" with Player_01 and no pet chosen (as on the main screen) and lets the intro
+	// camera and the start sprint pass.
 	// A guided player has finished the first (guided) run, which brings the pause screen's exit
 	// button and no revive guide.
 	KPlayer StartRun(bool guided = false)
 	{
-		QuitRun();
 		GameHost.Boot();
 		if (guided)
 			KUser.gameGuided = true;
-		selectedPlayer = KUser.selectPlayer;
-		selectedPet = KUser.selectPet;
 		KPurchasingItemManager.Instance.currentSelectedPlayer = "Player_01";
 		KUser.selectPet = string.Empty;
 		KLevelManager.Instance.loadLevelName = "level 1";
@@ -63,11 +41,6 @@ public class RunTests : System.IDisposable
 		Engine.Drag(centre, centre + new Vector2(x, y));
 	}
 
-	static string Label(string path)
-	{
-		return UICamera.Find(path).GetComponent<UILabel>().text;
-	}
-
 	// Runs until HP is gone and the revive screen has opened.
 	static void RunToGameOver()
 	{
@@ -89,8 +62,8 @@ public class RunTests : System.IDisposable
 		Assert.True(KGameManager.Instance.gameCoin > 0);
 		Assert.True(KGameManager.Instance.ReadOjbectNum(KGameManager.starKey) > 0);
 		Assert.True(KGameManager.Instance.gameScore > 0);
-		Assert.Equal(KGameManager.Instance.gameDist.ToString(), Label("KGameTRWidget(Clone)/middle/distanceLabel"));
-		Assert.Equal(KGameManager.Instance.gameScore.ToString(), Label("KGameTRWidget(Clone)/middle/scoreLabel"));
+		Assert.Equal(KGameManager.Instance.gameDist.ToString(), Text("KGameTRWidget(Clone)/middle/distanceLabel"));
+		Assert.Equal(KGameManager.Instance.gameScore.ToString(), Text("KGameTRWidget(Clone)/middle/scoreLabel"));
 	}
 
 	[Fact]
@@ -258,14 +231,14 @@ public class RunTests : System.IDisposable
 		Assert.NotNull(UICamera.Find("KGameEndWidget(Clone)"));
 		int score = KGameManager.Instance.gameScore;
 		Assert.True(score > 0);
-		Assert.Equal(score.ToString(), Label("KGameEndWidget(Clone)/middle/scoreLabel"));
-		Assert.Equal(KGameManager.Instance.gameCoin.ToString(), Label("KGameEndWidget(Clone)/middle/coinLabel"));
+		Assert.Equal(score.ToString(), Text("KGameEndWidget(Clone)/middle/scoreLabel"));
+		Assert.Equal(KGameManager.Instance.gameCoin.ToString(), Text("KGameEndWidget(Clone)/middle/coinLabel"));
 		Assert.Equal(coins + KGameManager.Instance.gameCoin, KGameState.Coin);
 		Assert.Equal(Mathf.Max(highScore, score), KUser.highScore);
 		Assert.True(KUser.userLevel > level, "the score's experience is added");
 		Assert.False(KIGameMode.Instance.isInGame);
 		GameHost.Click("KBottomWidget(Clone)/middle/returnButton", 2f);
-		Assert.Equal(KGameTempData.Instance.totalDistance + "米", Label("KRouteWidget(Clone)/middle/distanceLabel"));
+		Assert.Equal(KGameTempData.Instance.totalDistance + "米", Text("KRouteWidget(Clone)/middle/distanceLabel"));
 		GameHost.Click("KRouteWidget(Clone)/middle/returnButton", 2f);
 		Assert.NotNull(UICamera.Find("KMainWidget(Clone)"));
 		// quitting the game writes the save

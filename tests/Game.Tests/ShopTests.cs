@@ -3,15 +3,10 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
+using static GameHost;
 
 public class ShopTests
 {
-	static T Open<T>() where T : Component
-	{
-		GameObject go = UICamera.Find(typeof(T).Name + "(Clone)");
-		return go != null ? go.GetComponent<T>() : null;
-	}
-
 	static string Text(KNGUIWidget w, string id)
 	{
 		return w.GetGOById(id).GetComponent<UILabel>().text;

@@ -3,20 +3,10 @@ using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static GameHost;
 
 public class SocialTests
 {
-	static T Open<T>() where T : Component
-	{
-		GameObject go = UICamera.Find(typeof(T).Name + "(Clone)");
-		return go != null ? go.GetComponent<T>() : null;
-	}
-
-	static string Text(string path)
-	{
-		return UICamera.Find(path).GetComponent<UILabel>().text;
-	}
-
 	static void ToMain()
 	{
 		GameHost.Boot();

@@ -1,14 +1,9 @@
 using UnityEngine;
 using Xunit;
+using static GameHost;
 
 public class UITests
 {
-	static T Open<T>() where T : Component
-	{
-		GameObject go = UICamera.Find(typeof(T).Name + "(Clone)");
-		return go != null ? go.GetComponent<T>() : null;
-	}
-
 	[Fact]
 	public void TheTitleScreenIsBuiltFromItsPrefabAndItsNoticeReturnsToIt()
 	{
