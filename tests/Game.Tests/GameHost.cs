@@ -50,6 +50,17 @@ static class GameHost
 		Engine.Run(1f);
 	}
 
+	// A new start, from the title through the daily sign-in to the main screen.
+	public static void ToMain()
+	{
+		Boot();
+		Click("startButton");
+		Click("getButton");
+		if (Open<KItemDialogWidget>() != null)
+			Click("okButton");
+		Assert.NotNull(Open<KMainWidget>());
+	}
+
 	// The open screen of that class, or null.
 	public static T Open<T>() where T : Component
 	{

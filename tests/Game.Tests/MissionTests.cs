@@ -15,17 +15,6 @@ public class MissionTests
 		return UICamera.Find("KRewardItem(Clone)/middle/" + index).GetComponentInParent<KRewardItem>();
 	}
 
-	// From the title through the sign-in (signed or not) to the main screen.
-	static void ToMain()
-	{
-		GameHost.Boot();
-		GameHost.Click("startButton");
-		GameHost.Click("getButton");
-		if (Open<KItemDialogWidget>() != null)
-			GameHost.Click("okButton");
-		Assert.NotNull(Open<KMainWidget>());
-	}
-
 	[Fact]
 	public void AFinishedAchievementIsClaimedForItsRewardAndGivesWayToTheNext()
 	{

@@ -18,18 +18,6 @@ public class ShopTests
 		return d != null ? Text(d, "contentLabel") : null;
 	}
 
-	// Title -> daily sign-in -> main screen. (Its itemButton hides while the selected character is
-	// locked, so the shop is entered by giftButton, which stays.)
-	static void ToMain()
-	{
-		GameHost.Boot();
-		GameHost.Click("startButton");
-		GameHost.Click("getButton");
-		if (Open<KItemDialogWidget>() != null)
-			GameHost.Click("okButton");
-		Engine.Run(1f);
-	}
-
 	// Runs the clicks with the payment answering `answer`; gives the product ids asked for.
 	static List<string> Paying(Platform.PayResult answer, Action clicks)
 	{

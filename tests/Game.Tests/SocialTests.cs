@@ -7,16 +7,6 @@ using static GameHost;
 
 public class SocialTests
 {
-	static void ToMain()
-	{
-		GameHost.Boot();
-		GameHost.Click("startButton");
-		GameHost.Click("getButton");
-		if (Open<KItemDialogWidget>() != null)
-			GameHost.Click("okButton");
-		Assert.NotNull(Open<KMainWidget>());
-	}
-
 	// What the phone SDK stand-in logs while the action runs.
 	static string Logged(Action action)
 	{
