@@ -29,7 +29,7 @@ public class KIndexWidget : KNGUIWidget
 		{
 			KNGUIController.Instance.CreateWidget("KNoticeWidget", false);
 		}
-		else if (KDailySign.Instance.currStatus == 3)
+		else if (KDailySign.Instance.weekStatus[KDailySign.Instance.currDay])
 		{
 			KNGUIController.Instance.CreateWidget("KMainWidget", true);
 		}

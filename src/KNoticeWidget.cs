@@ -37,7 +37,7 @@ public class KNoticeWidget : KNGUIWidget
         else 
         {
             Close();
-            if (KDailySign.Instance.currStatus == 3)
+            if (KDailySign.Instance.weekStatus[KDailySign.Instance.currDay])
             {
                 KNGUIController.Instance.CreateWidget("KMainWidget", true);
             }

@@ -156,14 +156,15 @@ public class MissionTests
 	}
 
 	[Fact]
-	public void SigningInAddsTheDaysAwardMarksTheDayAndGivesItOnce()
+	public void TheStartOpensTheSignInWhileTodayIsUnsignedWhateverElseIsSignedAndTheThirdDayAddsTheBonus()
 	{
 		GameHost.Boot();
-		KGameState.SetInt("day_sign", 0); // today not signed yet, as on a new week
+		int day = KDailySign.Instance.currDay;
+		KGameState.SetDateTime("day_sign", DateTime.Now.Date);
+		KGameState.SetInt("day_sign", (day >= 2 ? 3 : 12) << 16); // two other days of this week signed (Monday and Tuesday where they are past)
 		GameHost.Restart();
 		KDailySign sign = KDailySign.Instance;
-		int day = sign.currDay;
-		KDailySign.Award award = sign.awards[day];
+		KDailySign.Award award = sign.awards[day], bonus = sign.addAwards[0];
 		int coins = KGameState.Coin, stones = KGameState.Stone;
 		int props = award.shopProp != null ? award.shopProp.currentCount : 0;
 		GameHost.Click("startButton");
@@ -172,17 +173,18 @@ public class MissionTests
 		GameHost.Click("getButton");
 		Assert.True(sign.weekStatus[day]);
 		Assert.NotEqual(0, (KGameState.GetInt("day_sign") >> 16) & (1 << day));
-		Assert.Equal(new[] { coins + award.coin, stones + award.stone }, new[] { KGameState.Coin, KGameState.Stone });
+		Assert.Equal(new[] { coins + award.coin + bonus.coin, stones + award.stone + bonus.stone }, new[] { KGameState.Coin, KGameState.Stone });
 		if (award.shopProp != null)
 			Assert.Equal(props + 1, award.shopProp.currentCount);
+		GameHost.Click("okButton");
+		Assert.Equal("x" + bonus.coin, Text("KItemDialogWidget(Clone)/middle/item2/nameLabel2"));
 		GameHost.Click("okButton");
 		Assert.NotNull(Open<KMainWidget>());
 
 		GameHost.Restart();
 		GameHost.Click("startButton");
-		Assert.Equal("进入游戏", Text("getTitle"));
-		GameHost.Click("getButton");
+		Assert.Null(Open<KDailyBonusWidget>());
 		Assert.NotNull(Open<KMainWidget>());
-		Assert.Equal(coins + award.coin, KGameState.Coin);
+		Assert.Equal(coins + award.coin + bonus.coin, KGameState.Coin);
 	}
 }

@@ -47,8 +47,8 @@ public class StartTests
 		string first = GameHost.RunExample(dir, Lines(WayIn, "click rightButton", "wait 2", "click unLockButton", "wait 1", "show", "quit"));
 		Assert.Contains("KMainWidget(Clone)/middle/nameLabel: 孩子一", first);
 
-		string second = GameHost.RunExample(dir, "click startButton", "wait 2", "show", "click getButton", "wait 2", "show");
-		Assert.Contains("KDailyBonusWidget(Clone)/middle/getButton/getTitle: 进入游戏", second);
+		string second = GameHost.RunExample(dir, "click startButton", "wait 2", "show");
+		Assert.DoesNotContain("KDailyBonusWidget", second);
 		Assert.Contains("KMainWidget(Clone)/middle/nameLabel: 孩子一", second);
 		Assert.Equal(Coins(first), Coins(second));
 	}
