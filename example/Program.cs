@@ -1,6 +1,6 @@
 // The host's part of the start: it boots the stand-in engine with the launch script, runs the
 // frames, and turns typed lines into input: click NAME, type NAME TEXT, swipe left|right|up|down,
-// wait SECONDS, show, quit. A click on an object outside the UI is a tap on the screen where it shows.
+// tilt X Y (the accelerometer), wait SECONDS, show, quit. A click on an object outside the UI is a tap on the screen where it shows.
 using System;
 using System.Globalization;
 using UnityEngine;
@@ -40,6 +40,10 @@ static class Program
 				break;
 			case "swipe":
 				Swipe(words[1]);
+				break;
+			case "tilt":
+				// x and y as a phone held in the hand reads them; z stays
+				Input.SetAcceleration(new Vector3(float.Parse(words[1], CultureInfo.InvariantCulture), float.Parse(words[2], CultureInfo.InvariantCulture), Input.acceleration.z));
 				break;
 			case "quit":
 				Engine.Reset();

@@ -360,6 +360,24 @@ public class ItemTests
 	}
 
 	[Fact]
+	public void ThePlaneFollowsTheTiltOfThePhone()
+	{
+		KPlayer player = StartRun();
+		RunTo("itemMagnetCoins");
+		Place("miniGame3");
+		RunUntil(() => player.kPlayerController.moveType == KPlayerController.MoveType.Flight2, 3f);
+		int score = KGameManager.Instance.gameScore;
+		Run(1f);
+		Assert.Equal(score, KGameManager.Instance.gameScore);
+		Input.SetAcceleration(new Vector3(-0.5f, -0.3f, -1f));
+		Run(1.2f);
+		Input.SetAcceleration(new Vector3(0f, -0.3f, -1f));
+		Run(2f);
+		Assert.True(player.transform.position.x < player.kPlayerController.transformHelper.position.x - 4f);
+		Assert.True(KGameManager.Instance.gameScore > score); // the stars of the flight track's left line
+	}
+
+	[Fact]
 	public void TheCoinSkillShowsItsCooldownThenGivesCoinsWhileItLasts()
 	{
 		KPlayer player = StartRun("Player_07", "", false);
