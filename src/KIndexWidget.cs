@@ -1,5 +1,6 @@
 /*
- * The title screen, opened when the main scene starts and on return from KMainWidget. The start
+ * The title screen, opened when the main scene starts and on return from KMainWidget. Opening it
+ * logs in (KUINetwork.Login), which fetches the notice text with the rest. The start
  * button goes on the way KNoticeWidget does: a new notice is shown first, then the daily bonus,
  * or the main screen once today is signed. The notice button shows the notice with clickNotice
  * set, so its confirm returns here through KNGUIController.Return.
@@ -16,6 +17,7 @@ public class KIndexWidget : KNGUIWidget
 	public override void Open()
 	{
 		base.Open();
+		KUINetwork.Login();
 
 		UIEventListener.Get(_startButton).onClick += ClickStart;
 		UIEventListener.Get(_noticeButton).onClick += ClickNotice;

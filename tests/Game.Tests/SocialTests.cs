@@ -24,6 +24,22 @@ public class SocialTests
 		return log.ToString();
 	}
 
+	// Runs the action with the online settings stand-in answering from a file of that text.
+	static void WithOnlineConfig(string text, Action action)
+	{
+		string file = GameHost.SaveDir + "-online.txt";
+		File.WriteAllText(file, text);
+		Environment.SetEnvironmentVariable("GAME_ONLINE_CONFIG", file);
+		try
+		{
+			action();
+		}
+		finally
+		{
+			Environment.SetEnvironmentVariable("GAME_ONLINE_CONFIG", null);
+		}
+	}
+
 	[Fact]
 	public void ANicknameWithASensitiveWordIsRefusedAndAGoodOneOpensTheRanking()
 	{
@@ -100,37 +116,35 @@ public class SocialTests
 		ToMain();
 		GameHost.Click("freePackButton");
 		Assert.Empty(Open<KLimitedRewardWidget>().GetComponentsInChildren<KFreeItem>()); // the online defaults offer none
-		GameHost.Click("returnButton");
-		Assert.NotNull(Open<KMainWidget>());
 
-		KConfig.Instance.ConfigOnlineParameters("freeCoinPackIOS", "true"); // as the SDK answers where the coin video is on
-		try
+		WithOnlineConfig("freeCoinPackIOS=true\n", () =>
 		{
+			ToMain();
 			GameHost.Click("freePackButton");
 			int coins = KGameState.Coin;
 			Assert.Equal("免费", Text("KFreeItem(Clone)/middle/coinFreePack/getTitle"));
 			string log = Logged(() => GameHost.Click("coinFreePack"));
 			Assert.Contains("[platform] video 1 unavailable", log);
 			Assert.Equal(coins, KGameState.Coin);
-		}
-		finally
-		{
-			KConfig.Instance.ConfigOnlineParameters("freeCoinPackIOS", "false");
-		}
+		});
 	}
 
 	[Fact]
-	public void ANewNoticeIsShownOnStartBeforeTheSignIn()
+	public void AnOperatorsNewNoticeIsShownOnceOnStartBeforeTheSignIn()
 	{
-		GameHost.Boot();
-		KUser.gameNotice = "周末双倍银币"; // as the SDK hands over a new notice text
-		KNGUIConfigs.hasNewNoticeText = true;
-		GameHost.Click("startButton");
-		Assert.Equal("周末双倍银币", Text("KNoticeWidget(Clone)/middle/contentLabel"));
-		Assert.False(KNGUIConfigs.hasNewNoticeText);
+		WithOnlineConfig("\n周末双倍银币\n", () =>
+		{
+			GameHost.Boot();
+			GameHost.Click("startButton");
+			Assert.Equal("周末双倍银币", Text("KNoticeWidget(Clone)/middle/contentLabel"));
+			GameHost.Click("confirmButton");
+			Assert.Null(Open<KNoticeWidget>());
+			Assert.NotNull(Open<KDailyBonusWidget>());
 
-		GameHost.Click("confirmButton");
-		Assert.Null(Open<KNoticeWidget>());
-		Assert.NotNull(Open<KDailyBonusWidget>());
+			GameHost.Restart();
+			GameHost.Click("startButton");
+			Assert.Null(Open<KNoticeWidget>());
+			Assert.NotNull(Open<KDailyBonusWidget>());
+		});
 	}
 }
