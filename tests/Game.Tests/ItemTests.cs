@@ -77,12 +77,7 @@ public class ItemTests
 	[Fact]
 	public void BoostersBoughtBeforeTheRunTakeEffectAtTheStart()
 	{
-		GameHost.Boot();
-		KUser.selectPlayer = "Player_01";
-		GameHost.Click("startButton");
-		GameHost.Click("getButton");
-		if (UICamera.Find("KItemDialogWidget(Clone)") != null)
-			GameHost.Click("okButton");
+		ToMain();
 		GameHost.Click("startButton");
 		GameHost.Click("level 1");
 		GameHost.Click("startButton");

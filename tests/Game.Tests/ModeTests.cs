@@ -12,12 +12,7 @@ public class ModeTests
 	// screen's 前往 opens it; turns to the card and starts it, then lets the intro pass.
 	static void StartFromParentMap(int card, System.Action change = null)
 	{
-		GameHost.Boot();
-		KUser.selectPlayer = "Player_01";
-		GameHost.Click("startButton");
-		GameHost.Click("getButton");
-		if (UICamera.Find("KItemDialogWidget(Clone)") != null)
-			GameHost.Click("okButton");
+		ToMain();
 		if (change != null)
 			change();
 		KNGUIController.Instance.CreateWidget("KParentCMapWidget");

@@ -9,12 +9,7 @@ public class PetTests
 	// Starts the game and goes from the main screen, on the first character, to the pet screen.
 	static void ToPets()
 	{
-		GameHost.Boot();
-		KUser.selectPlayer = "Player_01";
-		GameHost.Click("startButton", 2);
-		GameHost.Click("getButton", 2);
-		if (UICamera.Find("KItemDialogWidget(Clone)") != null)
-			GameHost.Click("okButton", 2);
+		GameHost.ToMain();
 		GameHost.Click("petButton", 2);
 	}
 
