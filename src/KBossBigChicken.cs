@@ -95,6 +95,11 @@ public class KBossBigChicken : KIBoss
         test = 0;
     }
 
+    void OnDestroy()
+    {
+        KInputManager2.OnClickEvent -= OnClick;
+    }
+
     void FixedUpdate()
     {
         // 开启游戏
@@ -382,7 +387,7 @@ public class KBossBigChicken : KIBoss
                     }
                     break;
             }
-            gameO.transform.Translate(gameO.transform.right * Random.Range(-4, 4) + gameO.transform.forward* j * 2);
+            gameO.transform.Translate(gameO.transform.right * Random.Range(-4, 4) + gameO.transform.forward* j * 2, Space.World);
         }
     }
 
