@@ -179,6 +179,8 @@ public class KBottomWidget : KNGUIWidget
 	{
 		shareButton.SetActive(false);
 		shareLabel.SetActive(false);
+		shareButtonAndroid.gameObject.SetActive(false);
+		shareLabelAndroid.gameObject.SetActive(false);
 	}
 	
 	public void ShowLife()
@@ -271,6 +273,7 @@ public class KBottomWidget : KNGUIWidget
         {
             life.GetComponent<UISprite>().spriteName = "117";
             lifeLabel.text = KLife.Instance.ToString();
+            _life = 0;
         }
     }
 
