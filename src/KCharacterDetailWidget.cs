@@ -237,8 +237,8 @@ public class KCharacterDetailWidget : KNGUIWidget
 			}
 			else 
 			{
-				GameObject.Destroy(mark.gameObject);
-				GameObject.Destroy(hand.gameObject);
+				if(mark != null) GameObject.Destroy(mark.gameObject);
+				if(hand != null) GameObject.Destroy(hand.gameObject);
 				
 				KNGUIConfigs.MainQuestStep = 0;
 				KNGUIUtils.AddForceGuide(_bw.returnButton.GetComponentInChildren<UISprite>().gameObject, _bw.returnButton, 40, 35, ClickReturn);
@@ -401,7 +401,7 @@ public class KCharacterDetailWidget : KNGUIWidget
 			_nowSkill1 = playerItem.GetPlayerMajorSkillValue();
 			_nowSkill2 = playerItem.GetPlayerMajorSkillValue2();
 			_minSkill1 = playerItem.GetPlayerMajorSkillValueOfLevel(1);
-			_minSkill2 = playerItem.GetPlayerMajorSkillValue2OfLevel(2);
+			_minSkill2 = playerItem.GetPlayerMajorSkillValue2OfLevel(1);
 			_maxSkill1 = playerItem.GetPlayerMajorSkillValueOfLevel(playerItem.currentUpperLevel());
 			_maxSkill2 = playerItem.GetPlayerMajorSkillValue2OfLevel(playerItem.currentUpperLevel());
 			
