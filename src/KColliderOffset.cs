@@ -49,7 +49,8 @@ public class KColliderOffset : MonoBehaviour {
 	    // Skipped while no game camera exists, which leaves the last centre in place.
 	    if (KGameCamera.Instance != null && KGameCamera.Instance.CAMERA != null)
 	    {
-	        boxCollider.center = _transform.InverseTransformPoint(viewPosition) + baseCenter;
+	        viewPos = viewPosition;
+	        boxCollider.center = _transform.InverseTransformPoint(viewPos) + baseCenter;
 	    }
 	}
     
