@@ -120,13 +120,17 @@ public class KConfig : MonoBehaviour {
     { 
         List<string> tempList=new List<string>();
         string[] tempStrings = parameters.Split(';');
-        if (tempStrings == null ||tempStrings.Length==0||tempStrings.Length<=1)
+        if (tempStrings == null ||tempStrings.Length==0)
         {
             return null;
         }
         for (int i = 0; i < tempStrings.Length; i++)
         {
             string[] temp = tempStrings[i].Split(',');
+            if (temp.Length < 3)
+            {
+                continue;
+            }
             if (temp[1].Equals("1"))
             {
                 tempList.Add(temp[0]+","+temp[2]);
