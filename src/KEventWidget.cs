@@ -123,6 +123,7 @@ public class KEventWidget : KNGUIWidget {
 		if(_grid.childCount == 0) {
 			_noEventTitle.SetActive(true);
 		} else {
+			_noEventTitle.SetActive(false);
 			_grid.GetComponent<UIGrid>().Reposition();
 			_scrollView.ResetPosition();
 		}
