@@ -71,6 +71,11 @@ public class KFreshmanGuideTrigger : MonoBehaviour {
 		}
 	}
 
+	void OnDestroy()
+	{
+		KInputManager2.OnTouchEvent -= HandleInput;
+	}
+
 	void OnTriggerEnter(Collider col)
 	{
 		KMovingForward cof = col.GetComponent<KMovingForward>();
