@@ -110,6 +110,7 @@ public class KGameBWidget : KNGUIWidget
         HOTween.Kill(_difficultLabel.transform);
         if (_propFx1 != null)
         {
+            Destroy(_propFx1);
             _propFx1 = null;
         }
         _propFx1 = TransformUtils.Instantiate(_fx1, _difficultLabel.transform);
