@@ -304,6 +304,13 @@ public class KGameCamera : MonoBehaviour
 					HoTweenConfig.GetTweenParms(tweenParmsConfig)
 				);
 			}
+			else
+			{
+				tweener = HOTween.To(CAMERA.transform, 
+					tweenParmsConfig.durationTime,
+					HoTweenConfig.GetTweenParms(tweenParmsConfig)
+				);
+			}
 		}
 	}
 
@@ -476,7 +483,7 @@ public class KGameCamera : MonoBehaviour
 					}
 					break;
 				case FollowType.AutoForward:
-					autoBasePos += autoDir * curCameraConfig.autoSpeed;
+					autoBasePos += autoDir * curCameraConfig.autoSpeed * Time.deltaTime * 60;
 					resultPosition = autoBasePos + curCameraConfig.positionOffset;
 					transform.position = Vector3.Lerp(transform.position, resultPosition,curCameraConfig.damping * Time.deltaTime * 60);
 					if (curCameraConfig.lookAtTarget)
