@@ -142,6 +142,7 @@ public class KGameLWidget : KNGUIWidget
                     if(barArr[i].label.gameObject.activeSelf)
                         barArr[i].label.gameObject.SetActive(false);
                     Destroy(barArr[i].slider.gameObject);
+                    Destroy(barArr[i].label.gameObject);
                     barArr.RemoveAt(i);
                     if(barArr.Count == 0)
                         break;
