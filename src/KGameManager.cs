@@ -608,10 +608,10 @@ public sealed class KGameManager : MonoBehaviour
 			if(dis2ScaleAble)
 			{
 				_difficultyDist += dist;
-				if(_gameDist >= disAndScale.distence){
+				if(disAndScaleI <= dis2ScaleConfigLength && _gameDist >= disAndScale.distence){
 					gameTimeScale = disAndScale.timeScale;
-					if(disAndScaleI < dis2ScaleConfigLength){
-						disAndScaleI++;
+					disAndScaleI++;
+					if(disAndScaleI <= dis2ScaleConfigLength){
 						disAndScale = dis2ScaleConfig[disAndScaleI];
 					}
 
@@ -857,7 +857,7 @@ public sealed class KGameManager : MonoBehaviour
 			{
 				d = new DisAndScale();
 				d.distence = System.Convert.ToInt32 (configString[i]);
-				d.timeScale = System.Convert.ToSingle (configString[i+1]);
+				d.timeScale = System.Convert.ToSingle (configString[i+1], System.Globalization.CultureInfo.InvariantCulture);
 				dsc[j] = d;
 				j++;
 			}
@@ -1053,6 +1053,8 @@ public sealed class KGameManager : MonoBehaviour
 	void getNextDifficultyValue()
 	{
 		//该难度key包含 distance hitloss 
+		if(_currentDifficultyIndex >= _difficultyArray.Count)
+			return;
 		Hashtable currentLevel = _difficultyArray[_currentDifficultyIndex] as Hashtable;
 		if(currentLevel != null)
 		{
