@@ -80,6 +80,7 @@ public class KGameRWidget : KNGUIWidget
                 AddBar(type, duration);
             }
         }
+        barArr[0].totalDuration = totalDuration;
     }
 
     private void AddPlayerBar(float duration, bool isLock, string player)
@@ -101,6 +102,7 @@ public class KGameRWidget : KNGUIWidget
             this._playerBar = new SkillDurationBar();
             this._playerBar.duration = duration;
             this._playerBar.totalDuration = 30f;
+            UIEventListener.Get(this._playerDurationBar.gameObject).onClick -= ClickPalyer;
             UIEventListener.Get(this._playerDurationBar.gameObject).onClick += ClickPalyer;
             GameObject duration_label = TransformUtils.Instantiate(this._playerDurLabel.gameObject, this.transform);
 
@@ -126,6 +128,7 @@ public class KGameRWidget : KNGUIWidget
         SkillDurationBar bar = new SkillDurationBar();
         bar.type = type;
         bar.duration = duration;
+        UIEventListener.Get(this._itemDurationBar.gameObject).onClick -= ClickIcon;
         UIEventListener.Get(this._itemDurationBar.gameObject).onClick += ClickIcon;
 
         this._itemDurationBar.gameObject.SetActive(true);
@@ -195,6 +198,7 @@ public class KGameRWidget : KNGUIWidget
             this._playerDurationBar.gameObject.SetActive(false);
             _playerLight.SetActive(false);
             _playerAbout.SetActive(false);
+            Destroy(_playerBar.label.gameObject);
             _playerBar = null;
             if(KIGameMode.Instance != null)
                 KIGameMode.Instance.ChangePlayer();
