@@ -227,7 +227,7 @@ public class KGameTLWidget : KNGUIWidget
 		HOTween.To(_addLifeLabel.transform, 1.5f,
 		           new TweenParms().Prop("localPosition", _lifeVector3).Ease(EaseType.EaseOutQuart).OnComplete(AddLifeComplete));
 		HOTween.To(_addLifeLabel, 1.5f,
-		           new TweenParms().Prop("alpha", 0f).Ease(EaseType.EaseInOutQuart).OnComplete(AddLifeComplete));
+		           new TweenParms().Prop("alpha", 0f).Ease(EaseType.EaseInOutQuart));
 	}
 	
 	void MinusLife(float life) {
@@ -239,7 +239,7 @@ public class KGameTLWidget : KNGUIWidget
 		HOTween.To(_minusLifeLabel.transform, 1.5f,
 		           new TweenParms().Prop("localPosition", _lifeVector3).Ease(EaseType.EaseOutQuart).OnComplete(MinusLifeComplete));
 		HOTween.To(_minusLifeLabel, 1.5f,
-		           new TweenParms().Prop("alpha", 0f).Ease(EaseType.EaseInOutQuart).OnComplete(MinusLifeComplete));
+		           new TweenParms().Prop("alpha", 0f).Ease(EaseType.EaseInOutQuart));
 	}
     
 	private void HPChangeEvent(float life)
@@ -281,7 +281,7 @@ public class KGameTLWidget : KNGUIWidget
 	
 	private void ShowTime (string time)
     {
-        string[] arrayTime = time.Split('.');
+        string[] arrayTime = time.Split('.', ',');
         _intTimeLabel.text = arrayTime[0];
         _floatTimeLabel.text = arrayTime[1];
     }
