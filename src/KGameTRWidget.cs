@@ -50,7 +50,7 @@ public class KGameTRWidget : KNGUIWidget
 
 	private void ShowTime (string time)
     {
-        string[] arrayTime = time.Split('.');
+        string[] arrayTime = time.Split('.', ',');
         _intTimeLabel.text = arrayTime[0];
         _floatTimeLabel.text = arrayTime[1];
     }
