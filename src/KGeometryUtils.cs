@@ -102,7 +102,8 @@ public static class KGeometryUtils
 
         float t = (p4.x - p3.x) * (p1.y - p3.y) - (p4.y - p3.y) * (p1.x - p3.x);
         float r = t / d;
-        if (r < 0f || r > 1f)
+        float u = ((p2.x - p1.x) * (p1.y - p3.y) - (p2.y - p1.y) * (p1.x - p3.x)) / d;
+        if (r < 0f || r > 1f || u < 0f || u > 1f)
             return false;
 
         intersection.x = p1.x + r * (p2.x - p1.x);
