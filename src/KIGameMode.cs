@@ -1542,7 +1542,7 @@ public class KIGameMode {
 
 					case SkillEffectName.Player_LowSpeed:
 						KPlayer.Instance.isLowSpeed = false;
-						targetSpeed = KPlayer.Instance.playerPro.playerSpeed;
+						targetSpeed = 99999;
 						HpToSpeed(KPlayer.Instance);
 						break;
 
@@ -1602,6 +1602,7 @@ public class KIGameMode {
 						break;
 
 					case SkillEffectName.PetSkill_AddHp_2:
+						KPet.Instance.StopFX("petSkill_SpeedUp");
 						KPlayer.Instance.kPlayerModel.PlayFX("addHpEff");
 						KGameSource.Instance.PlaySound("baozi");
 						AddLife(20, true);
@@ -1614,6 +1615,7 @@ public class KIGameMode {
 						break;
 
 					case SkillEffectName.PetSkill_Obs2Coin_2:
+						KPet.Instance.StopFX("petSkill_SpeedUp");
 						KPet.Instance.isObs2CoinSkill = false;
 						KPet.Instance.kPetModel.PlayAnimation(KPetModel.AnimatorState.RunMode, false);
 						KPet.Instance.setPosType(KPet.PosType.Right);
@@ -1661,7 +1663,7 @@ public class KIGameMode {
 						break;
 
 					case SkillEffectName.PetSkill_BonusStar_2:
-						KPet.Instance.StopFX("petSkill_Transform");
+						KPet.Instance.StopFX("petSkill_BonusStar");
 						KPet.Instance.kPetModel.PlayAnimation(KPetModel.AnimatorState.RunMode, false);
 						KPet.Instance.setPosType(KPet.PosType.Right);
 						break;
@@ -1717,7 +1719,7 @@ public class KIGameMode {
 						break;
 
 					case SkillEffectName.PetSkill_Football_2:
-						KPet.Instance.StopFX("petSkill_Football");
+						KPet.Instance.StopFX("petSkill_Transform");
 						KPet.Instance.kPetModel.PlayAnimation(KPetModel.AnimatorState.RunMode, false);
 						KPet.Instance.setPosType(KPet.PosType.Right);
 						break;
@@ -1727,7 +1729,7 @@ public class KIGameMode {
 						break;
 
 					case SkillEffectName.PetSkill_BonusCoinBigger_2:
-						KPet.Instance.StopFX("petSkill_Bigger");
+						KPet.Instance.StopFX("petSkill_BonusStar");
 						KPet.Instance.kPetModel.PlayAnimation(KPetModel.AnimatorState.RunMode, false);
 						KPet.Instance.setPosType(KPet.PosType.Right);
 						break;
@@ -1908,7 +1910,7 @@ public class KIGameMode {
 						break;
 
 					case SkillEffectName.MiniGame_Flight2:
-						KGameLWidget.Instance.CollectItem(KItemCollectable.CollectType.miniGame3, 0);
+						KGameLWidget.Instance.CollectItem(KItemCollectable.CollectType.miniGame2, 0);
 						KMiniGameManager.Instance.MiniGameEnd();
 						Flash(2);
 						IgnoreHole(2);
@@ -2181,19 +2183,30 @@ public class KIGameMode {
 		SpringJump(0.3f, 0);
 	}
 
+	private bool isUpdatingTimers;
+
 	public virtual void UpdateTimers()
 	{
-		timerItemI = timerItems.Count;
-
-		while (timerItemI-- > 0)
+		if (isUpdatingTimers) return;
+		isUpdatingTimers = true;
+		try
 		{
-			timerItem = timerItems[timerItemI];
-			timerItem.time -= Time.deltaTime;
-			if (timerItem.time <= 0)
+			timerItemI = timerItems.Count;
+
+			while (timerItemI-- > 0)
 			{
-				timerItems.RemoveAt(timerItemI);
-				OnTimerItemComplete(timerItem);
+				timerItem = timerItems[timerItemI];
+				timerItem.time -= Time.deltaTime;
+				if (timerItem.time <= 0)
+				{
+					timerItems.RemoveAt(timerItemI);
+					OnTimerItemComplete(timerItem);
+				}
 			}
+		}
+		finally
+		{
+			isUpdatingTimers = false;
 		}
 	}
 
@@ -2224,7 +2237,9 @@ public class KIGameMode {
 	{
 		if (bonusTimeLose > 0)
 		{
-			BonusTime(bonusTimeLose);
+			float lose = bonusTimeLose;
+			bonusTimeLose = 0;
+			BonusTime(lose);
 			return;
 		}
 
