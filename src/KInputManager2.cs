@@ -127,8 +127,8 @@ public class KInputManager2 : MonoBehaviour
 					activeInput = false;
 				}
 			} else if(Input.mousePosition.y - currentPos.y > dis) {
-				if(Input.mousePosition.x - currentPos.x > 0) {
-					if(angle > 45 && angle <= 90) {
+				if(Input.mousePosition.x - currentPos.x >= 0) {
+					if(angle > 45) {
 						directInput = SwipeDir.Up;
 						activeInput = false;
 					}
@@ -138,7 +138,7 @@ public class KInputManager2 : MonoBehaviour
 					}
 				} 
 				else if(Input.mousePosition.x - currentPos.x < 0) {
-					if(angle < -45 && angle >= -89) {
+					if(angle < -45) {
 						directInput = SwipeDir.Up;
 						activeInput = false;
 					}
@@ -148,8 +148,8 @@ public class KInputManager2 : MonoBehaviour
 					}
 				} 
 			} else if(Input.mousePosition.y - currentPos.y < -dis) {
-				if(Input.mousePosition.x - currentPos.x > 0) {
-					if(angle > -89 && angle < -45) {
+				if(Input.mousePosition.x - currentPos.x >= 0) {
+					if(angle < -45) {
 						directInput = SwipeDir.Down;
 						activeInput = false;
 					}
@@ -159,7 +159,7 @@ public class KInputManager2 : MonoBehaviour
 					}
 				} 
 				else if(Input.mousePosition.x - currentPos.x < 0) {
-					if(angle > 45 && angle < 89) {
+					if(angle > 45) {
 						directInput = SwipeDir.Down;
 						activeInput = false;
 					}
