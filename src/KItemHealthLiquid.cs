@@ -86,7 +86,7 @@ public class KItemHealthLiquid : KItemCollectable
 				}
 			}
 		}
-		if(_shadow != null && rayCastIgnore <= 0)
+		if(_shadow != null && --rayCastIgnore <= 0)
 		{
 			rayCastIgnore = 5;
 			
