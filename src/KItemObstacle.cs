@@ -225,6 +225,7 @@ public class KItemObstacle : KItem
                                 }
                                 gameObject.SetActive(false);
                                 Despawn();
+                                return;
                             }
                         }
                     }
@@ -536,7 +537,7 @@ public class KItemObstacle : KItem
         if (smashFxPrefab)
         {
             KSpawnPool.Spawn(smashFxPrefab, _transform.position, _transform.rotation);
-            KSpawnPool.Despawn(gameObject);
+            Despawn();
         }
         else
         {
