@@ -16,6 +16,7 @@ public class KItemWidget : KNGUIWidget
             _bw.ShowLife();
         }
 
+        _superBoxIndex = -1;
         _propArr = KLevelManager.Instance.loadLevel.bringItems;
         if (_propArr != null && _propArr.Length > 0)
         {
@@ -71,7 +72,7 @@ public class KItemWidget : KNGUIWidget
         base.OpenCompleted();
         UIEventListener.Get(_bw.returnButton).onClick += ClickReturn;
         UIEventListener.Get(_bw.startButton).onClick += ClickStart;
-        for (int i = 0; i < _itemArr.Length; i++)
+        for (int i = 0; _itemArr != null && i < _itemArr.Length; i++)
         {
             if (!KNGUIConfigs.BuyItem1Guided && _propArr[i].itemName.Equals("startSprint") && !KUser.selectPetIsUpgradeFull)
             {
@@ -97,7 +98,7 @@ public class KItemWidget : KNGUIWidget
     private KItemItem[] _itemArr;
     private void Refresh()
     {
-        for (int i = 0; i < _propArr.Length; i++)
+        for (int i = 0; _propArr != null && i < _propArr.Length; i++)
         {
             if (!_propArr[i].itemName.Equals("superBox"))
             {
@@ -125,8 +126,9 @@ public class KItemWidget : KNGUIWidget
 
     private void SuperBox()
     {
-        KShopSuperBox shopSuperBox = (KShopSuperBox)_propArr[3];
-        if (shopSuperBox.currIndex > 0 && shopSuperBox.currentCount > 0)
+        if (_superBoxIndex < 0) return;
+        KShopSuperBox shopSuperBox = _propArr[_superBoxIndex] as KShopSuperBox;
+        if (shopSuperBox != null && shopSuperBox.currIndex > 0 && shopSuperBox.currentCount > 0)
         {
             KSoundManager.PlayAudio(KNGUIUtils.UISoundPath + "/superBox");
             GameObject prefab = Resources.Load(KNGUIUtils.FXPath + "openBoxFX") as GameObject;
