@@ -78,7 +78,7 @@ public class KLadderInfoWidget : KNGUIWidget
                 {
                     sectionI = i;
                 }
-                if (_creditsNowNum ==_creditsNeedNum[3])
+                if (_creditsNowNum >=_creditsNeedNum[3])
                 {
                     sectionI = 3;
                 }
