@@ -166,11 +166,12 @@ public class KLeaderboard : MonoBehaviour
             _allUserDataList.Add(data);
         }
 
-        int month = DateTime.Now.Month;
-        int lastMonth = KGameState.GetDateTime(saveKey).Month;
-        // Only the month number is compared, so the same month in another year counts as
-        // unchanged.
-        if (month != lastMonth)
+        DateTime now = DateTime.Now;
+        DateTime last = KGameState.GetDateTime(saveKey);
+        int month = now.Month;
+        int lastMonth = last.Month;
+        // The year is compared as well, so the same month in another year counts as changed.
+        if (month != lastMonth || now.Year != last.Year)
         {
             // Setting 0 also stores the current time, so this reset runs once per new month.
             myScore = 0;
