@@ -67,8 +67,12 @@ public class KMGFlight : KIMiniGame
             if (pathc.animationTarget)
             {
                 HOTween.To(target, pathc.target.durationTime, HoTweenConfig.GetTweenParms(pathc.target).Prop("localPosition", targetpath.MakePlugVector3Path()));
-                GameObject.Destroy(pathc.gameObject);
             }
+            GameObject.Destroy(pathc.gameObject);
+        }
+        else
+        {
+            AbleControle();
         }
     }
     public void onCameraUpdate()
