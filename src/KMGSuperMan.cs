@@ -113,6 +113,11 @@ public class KMGSuperMan : KIMiniGame
         KIGameMode.Instance.HpToSpeed(kPlayer, true);
 	}
 
+    void OnDestroy()
+    {
+        if (ceneter != null) Destroy(ceneter.gameObject);
+    }
+
     float addCound = 0;
     float cha = 20;
 
