@@ -1003,7 +1003,10 @@ public class KMainWidget : KNGUIWidget
 			offset = (p2.x - p1.x) /_playerArr.Length;
 		}
 		
-		offset = (p2.x - p1.x) / (_playerArr.Length - 1);
+		if (_playerArr.Length > 1)
+		{
+			offset = (p2.x - p1.x) / (_playerArr.Length - 1);
+		}
 		for (var i = 0; i < _playerArr.Length; i++)
 		{
 			var p = new Vector3();
