@@ -218,7 +218,7 @@ public class KMission : UnityEngine.MonoBehaviour
             {
                 var prod = KShop.Instance.GetProductByID(_bonusItem.propID);
                 if (prod)
-                    list.Add(prod.itemDisplayName + "x1");
+                    list.Add(prod.itemDisplayName + "x" + _bonusItem.propCount);
             }
             return (String[]) list.ToArray(typeof (string));
         }
