@@ -37,6 +37,7 @@ public class KMoveRope : KIMove
         if (enable)
         {
             KIMove.Instance = this;
+            jumpCount = 0;
 
             switch (KPC.kPlayer.playerName)
             {
