@@ -111,6 +111,7 @@ public class KMovingForward : MonoBehaviour
 	}
 	
 	void OnEnable() {
+		_timePassed = 0.0f;
 		// && binds tighter than ||, so this subscribes for default effects, or for any effect with
 		// a collider and a non-null playerName.
 		if(theType == effectType.defaultEffect || this.collider != null && playerName != null)
