@@ -217,7 +217,7 @@ public class KNGUIController : MonoBehaviour
             prefabTransform.localPosition = originPos;
             prefabTransform.localRotation = originRot;
 
-            if (cleanFlag || prefab.name.Equals("KMainWidget(Clone)"))
+            if (cleanFlag || (!returnFlag && prefab.name.Equals("KMainWidget")))
             {
                 widgetQueue.Clear();
             }
