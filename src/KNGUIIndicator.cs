@@ -20,7 +20,7 @@ public class KNGUIIndicator : KNGUIPrefab
                 float angle = 360 * Mathf.Deg2Rad / count;
 
                 prefabs = new KNGUIUtils.PrefabClass[count];
-                float angleHide = -hideTime / count;
+                float angleHide = hideTime / count;
                 for (int i = 0; i < count; i++)
                 {
                     prefabs[i] = new KNGUIUtils.PrefabClass();
