@@ -230,6 +230,8 @@ public class KNGUIUtils : MonoBehaviour {
 		}
 	
 		UIAtlas target = null;
+		UIAtlas prevAtlas = sprite.atlas;
+		string prevName = sprite.spriteName;
 		foreach (UIAtlas atlas in Instance.iconAtlass) {
 			sprite.atlas = atlas;
 			sprite.spriteName = icon;
@@ -240,6 +242,9 @@ public class KNGUIUtils : MonoBehaviour {
 
 		if (target != null) {
 			SetSprite(ref sprite, icon, adjust, target);
+		} else {
+			sprite.atlas = prevAtlas;
+			sprite.spriteName = prevName;
 		}
 	}
 
@@ -273,7 +278,7 @@ public class KNGUIUtils : MonoBehaviour {
 		Renderer[] ss = go.GetComponentsInChildren<Renderer>();
 		if(ss.Length > 0) {
 			foreach(Renderer r in ss) {
-				Material temp = new Material(r.sharedMaterial);
+				Material temp = r.material;
 				temp.renderQueue = RQ;
 				r.material = temp;
 			}
@@ -466,7 +471,7 @@ public class KNGUIUtils : MonoBehaviour {
 		var s = KNGUIUtils.AddSprite (go, Instance.globalAtlas, "207", offsetX, offsetY, width, height);	
 		if(rotationZ != 0f){
 			var r = s.transform.localRotation;
-			r.z = rotationZ;
+			r = Quaternion.Euler(r.eulerAngles.x, r.eulerAngles.y, rotationZ);
 			s.transform.localRotation = r;
 		}
 		KAnimationEffectConfig.Instance.StartAnimationByName("scaleUpLoop", s.transform);
@@ -700,7 +705,7 @@ public class KNGUIUtils : MonoBehaviour {
 		public float fillAmount = 1f;
 		public bool pixelPerfect;
 		public Vector3 labelPosition;
-		public UIAtlas atlas = KNGUIUtils.Instance.globalAtlas;
+		public UIAtlas atlas = KNGUIUtils.Instance != null ? KNGUIUtils.Instance.globalAtlas : null;
 	}
 
 	[Serializable]
