@@ -192,7 +192,7 @@ public class KPacketFind : KNetPacket
 							mi.rewarded = (bool)obj["award"];
 						}
 						if(obj.ContainsKey(numberKey)) {
-							mi.currValue = 2;
+							mi.currValue = (int)obj[numberKey];
 						}
 					}
 				}
