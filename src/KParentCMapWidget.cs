@@ -223,10 +223,10 @@ public class KParentCMapWidget : KNGUIWidget
         SelectPoint(_currentIndex);
         canMove = true;
         SetCollider(_currentIndex);
-        if (_levels[_currentIndex].unLocked || _currentIndex == 0)
+        KLevel cur = _parentMapItems[_currentIndex].isDifficult ? _diffLevels[_currentIndex] : _levels[_currentIndex];
+        if (cur.unLocked || _currentIndex == 0)
         {
-            KLevelManager.Instance.loadLevelName =
-                _parentMapItems[_currentIndex].isDifficult ? _diffLevels[_currentIndex].name : _levels[_currentIndex].name;
+            KLevelManager.Instance.loadLevelName = cur.name;
         }
     }
 
@@ -532,7 +532,7 @@ public class KParentCMapWidget : KNGUIWidget
             KLevelManager.Instance.loadLevelName = l.name;
         }
         string mat = KNGUIUtils.GetMatIconById(KUtils.ToInt(l.starRewards[0].id));
-        _parentMapItems[_currentIndex].ChangeMap(_parentMapItems[_currentIndex].isDifficult, l.levelName, l.description, mat, l.degreeOfDifficulty, l.starRewards[2].count);
+        _parentMapItems[_currentIndex].ChangeMap(_parentMapItems[_currentIndex].isDifficult, l.iconName, l.description, mat, l.degreeOfDifficulty, l.starRewards[2].count);
 
         Tweener t = HOTween.To(_parentMapItems[_currentIndex].transform, 0.2f, new TweenParms()
             .Prop("localRotation", Quaternion.Euler(new Vector3(0, 0, 0)))
@@ -573,7 +573,8 @@ public class KParentCMapWidget : KNGUIWidget
     {
         if (!canMove)
             return;
-        if (!_levels[_currentIndex].unLocked && _currentIndex != 0)
+        KLevel sel = _parentMapItems[_currentIndex].isDifficult ? _diffLevels[_currentIndex] : _levels[_currentIndex];
+        if (!sel.unLocked && _currentIndex != 0)
         {
             KNGUIController.Instance.OpenDialog("关卡未解锁，请选踢鸡关卡！", null, "知道了");
             return;
