@@ -135,7 +135,7 @@ public class KParentGameEndWidget : KNGUIWidget
             if (!_showFlag[1])
             {
                 _nowTime = Time.time;
-                _showFlag[1] = true;
+                ScoreUpdate();
             }
 
             if (_showFlag[1] && !_showFlag[2])
