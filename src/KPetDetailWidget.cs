@@ -302,7 +302,7 @@ public class KPetDetailWidget : KNGUIWidget
                 break;
             case 15:
                 KNGUIConfigs.zalroniaCoupon3 = true;
-                _zalroniaMoney = 50;
+                _zalroniaMoney = 30;
                 break;
         }
          
