@@ -61,6 +61,13 @@ public class KPetHandbookItem : KNGUIWidget
 			TweenAlpha.Begin(itemArr[index].icon.gameObject,0f,0.5f);
 			TweenAlpha.Begin(itemArr[index].contentLabel.gameObject, 0f, 0.5f);
 		}
+		else
+		{
+			itemArr[index].nameLabel.styleIndex 		= UnlockedNameLS;
+			itemArr[index].nameLabel.Refresh();
+			itemArr[index].contentLabel.styleIndex 		= UnlockedContentLS;
+			itemArr[index].contentLabel.Refresh();
+		}
 		
 		itemArr[index].bg.SetActive(!lockFlag);
 		itemArr[index].bg1.SetActive(lockFlag);
