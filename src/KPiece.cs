@@ -429,7 +429,7 @@ public class KPiece : MonoBehaviour
 
         int ignoreCullingLayer        = LayerMask.NameToLayer("Ignore Culling");
         int onlyHighQualityLayer      = LayerMask.NameToLayer("Only High Quality");
-        int deviceLevel               = KQuality.Instance._deviceLevel;
+        int deviceLevel               = KQuality.DeviceLevel;
         float spawnFrameRate          = KQuality.Instance ? KQuality.Instance.spawnFrameRate : 1.0f;
 
         foreach (KPieceParams.SpawnParams spawnParams in _pieceParams.sceneSpawnParamsArray)
@@ -525,6 +525,7 @@ public class KPiece : MonoBehaviour
     {
         GameObject obj = new GameObject(pieceParams.pieceName);
         obj.SetActive(false);
+        obj.transform.position = position;
 
         // add piece component
         KPiece piece = obj.AddComponent<KPiece>();
