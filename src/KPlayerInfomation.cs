@@ -242,7 +242,7 @@ public class KCharacterPropertyItem : KPurchasingItem
 
     public int needEvolutionMaterialCount()
     {
-        return _current_evolution_level * 10 + 10;
+        return current_evolution_level * 10 + 10;
     }
 
 }
