@@ -675,7 +675,7 @@ public class KPlayerModel : MonoBehaviour
                             gameO = TransformUtils.Instantiate(prefab, kPlayer._transform);
                             if (playerName == "Player_09")
                                 gameO.transform.localPosition = new Vector3(0, 0.1f, 0);
-                            else if (KGameSource.Instance.getGenderByName(playerName) == "_Man")
+                            else if (KGameSource.Instance.getGenderByName(playerName) == "Man_")
                                 gameO.transform.localPosition = new Vector3(0, -0.1f, 0);
                             else
                                 gameO.transform.localPosition = new Vector3(0, -0.3f, 0);
@@ -1296,7 +1296,7 @@ public class KPlayerModel : MonoBehaviour
                         if (curAnimationState != AnimatorState.SkidRoll)
                         {
                             curAnimationState = AnimatorState.SkidRun;
-                            _animatorObj.SetInteger(ropeState, (int)curAnimationState);
+                            _animatorObj.SetInteger(skidState, (int)curAnimationState);
                         }
                     }
 
