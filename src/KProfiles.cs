@@ -683,7 +683,7 @@ public class KProfiles
     }
 
     /// <summary>
-    /// Int and float entries take the larger of the two values, keys found only in the other
+    /// Int, long and float entries take the larger of the two values, keys found only in the other
     /// profile are added, and string entries are added only when absent here, so local strings win.
     /// Each change is counted.
     /// </summary>
@@ -704,6 +704,23 @@ public class KProfiles
             else
             {
                 _intTable[item.Key] = item.Value;
+                ++_modifyCount;
+            }
+        }
+        foreach (var item in other._longTable)
+        {
+            long val;
+            if (_longTable.TryGetValue(item.Key, out val))
+            {
+                if (item.Value > val)
+                {
+                    _longTable[item.Key] = item.Value;
+                    ++_modifyCount;
+                }
+            }
+            else
+            {
+                _longTable[item.Key] = item.Value;
                 ++_modifyCount;
             }
         }
@@ -823,7 +840,7 @@ public class KProfiles
                 WriteToStreamAndEncrypt(stream);
                 // Flag and date are both passed by ref, so the file manager may change the local
                 // flag and the stored date.
-                KFileManager.WriteAllBytes(KFileUtils.profilesFile, stream.GetBuffer(), ref saveToServer,
+                KFileManager.WriteAllBytes(KFileUtils.profilesFile, stream.ToArray(), ref saveToServer,
                                            ref _saveServerDate);
             }
         }
