@@ -44,8 +44,8 @@ public class KQEJump : MonoBehaviour {
 		if(isNotStart){
 			return;
 		}
-		// The timer runs only after entry. A matching swipe does not clear isNotAttack, so on
-		// timeout EndQE runs again and reapplies the same saved speed.
+		// The timer runs only after entry. A matching swipe clears isNotAttack, so the timeout
+		// does not run EndQE a second time.
 		if(isNotAttack){
 			_delayDuration -= Time.deltaTime;
 			if(_delayDuration <= 0.0f)
@@ -126,6 +126,7 @@ public class KQEJump : MonoBehaviour {
 					|| (Mathf.Abs(Input.acceleration.x) >= 0.4f && guideType == KFreshmanGuideTrigger.GuideType.Acceleration)){
 								
 				isTuchAble = false;
+				isNotAttack = false;
 				result = false;
 				EndQE();
 			}
