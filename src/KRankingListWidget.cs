@@ -76,7 +76,7 @@ public class KRankingListWidget : KNGUIWidget {
         KRankingListItem item = KNGUIController.Instance.CreateWidget("KRankingListItem") as KRankingListItem;
         item.transform.parent = _myRankParent;
         item.name = "MyRank";
-        item.bg.color = new Color(253f/255, 238f, 46f/255, 225f);
+        item.bg.color = new Color(253f/255, 238f/255, 46f/255, 225f/255);
         item.transform.localPosition = new Vector3(-13, -92, 0);
         int myIndex = KLeaderboard.Instance.GetMyIndex();
         item.nameLabel.text = KLeaderboard.Instance.myName;
