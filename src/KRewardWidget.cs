@@ -317,6 +317,7 @@ public class KRewardWidget : KNGUIWidget
 
     public void ClickGet(GameObject button)
     {
+        KUINetwork.Callback -= GetCallback;
         KUINetwork.Callback += GetCallback;
 
         switch (tabGroup.currTab)
@@ -328,6 +329,7 @@ public class KRewardWidget : KNGUIWidget
                 if (index == -1)
                 {
                     KNGUIConfigs.zalroniaDaily = true;
+                    _getTask = null;
                     KNGUIController.OpenZalroniaWeb(1002, 1000);
                     GetCallback(true);
                 }
