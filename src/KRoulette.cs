@@ -86,7 +86,7 @@ public class KRoulette : MonoBehaviour
         }
         else
         {
-            if (KGameState.Coin > price)
+            if (KGameState.Coin >= price)
             {
                 KPlatform.Instance.CustomEvent("roulette", "nofirst");
                 KGameState.Coin -= price;
