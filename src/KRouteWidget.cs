@@ -166,6 +166,7 @@ public class KRouteWidget : KNGUIWidget
 
         //计算当前处于第几个loop
 		_map.localPosition = new Vector3(0f, -KNGUIUtils.HalfH);
+        _loopCount = Mathf.Max(0, _missions.Length / 16 - 1);
         for (int i = _missions.Length / 16, j = 1; j < i; j++)
         {
             if (_missions[j * 16 - 1].targetMile >= _distance)
@@ -268,7 +269,6 @@ public class KRouteWidget : KNGUIWidget
                     KNGUILabel label = KNGUIUtils.CreateModel(cfg.label, Vector3.zero, Vector3.zero, Vector3.one, labelRoot).GetComponent<KNGUILabel>();
                     label.label.depth = 5;
                     label.label.text = _missions[index].missionName;
-                    label.label.width = labelBg.width;
                     if (j == 5 || j == 10)
                     {
                         KNGUIUtils.SetTexture(ref labelBg, cfg.specialLabelBg, true);
@@ -279,6 +279,7 @@ public class KRouteWidget : KNGUIWidget
                         KNGUIUtils.SetTexture(ref labelBg, cfg.normalLabelBg, true);
                         label.styleIndex = cfg.normalLabelStyle;
                     }
+                    label.label.width = labelBg.width;
                     //保存
                     _points[index] = point;
                     point.index = missionIndex;
@@ -288,7 +289,10 @@ public class KRouteWidget : KNGUIWidget
                 }
                 BoxCollider bc = parent.gameObject.AddComponent<BoxCollider>();
                 bc.size = new Vector3(tp.width, tp.height);
-                UIEventListener.Get(parent.gameObject).onClick += ClickMP;
+                if (!p.isUseless)
+                {
+                    UIEventListener.Get(parent.gameObject).onClick += ClickMP;
+                }
             }
         }
     }
