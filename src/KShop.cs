@@ -396,6 +396,10 @@ public class KShop : MonoBehaviour
 		{
 			_recommandProduct = GetCoinPacks()[1];
 		}
+		else
+		{
+			_recommandProduct = p;
+		}
 	}
 	
 	//购买一个物品（扣除金币）
