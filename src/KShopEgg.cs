@@ -105,7 +105,7 @@ public class KShopEgg : KShopProduct
 		for (int i = 0; i < weights.Length; i++)
 		{
 			int w = weights[i];
-			if (tr > w)
+			if (tr >= w)
 			{
 				tr -= w;
 			}
