@@ -78,7 +78,7 @@ public class KShopItem : MonoBehaviour
 		{
 			_itemLock = KGameState.GetInt(itemKey, (int)(State.Locked)) == (int)(State.Locked);
 		}
-		_itemUsing = !(PlayerPrefs.GetInt(itemKey, (int)(State.UnUsing)) == (int)(State.Using));
+		_itemUsing = PlayerPrefs.GetInt(itemKey, (int)(State.Using)) == (int)(State.Using);
 	}
 	
 	public virtual void Save()
