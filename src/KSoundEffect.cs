@@ -19,6 +19,11 @@ public class KSoundEffect : MonoBehaviour
 		KSoundManager.AudioEnableChangedEvent	+=	this.OnAudioStateChange;
 	}
 	
+	void	OnDestroy()
+	{
+		KSoundManager.AudioEnableChangedEvent	-=	this.OnAudioStateChange;
+	}
+	
 	void OnAudioStateChange(bool state)
 	{
 		if (audioSource.clip)
