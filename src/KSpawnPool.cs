@@ -91,8 +91,13 @@ public sealed class KSpawnPool : MonoBehaviour {
 		/// </summary>
 		GameObject AnyInactiveObj()
 		{
-			return _despawnObjs.Count > 0 ? _despawnObjs.Pop() :
-				(_inactiveObjs.Count > 0 ? _inactiveObjs.Pop() : null);
+			if (_despawnObjs.Count > 0)
+			{
+				GameObject queued = _despawnObjs.Pop();
+				_activeObjs.Remove(queued);
+				return queued;
+			}
+			return _inactiveObjs.Count > 0 ? _inactiveObjs.Pop() : null;
 		}
 		
 		/// <summary>
