@@ -43,7 +43,7 @@ public class KSpawner : MonoBehaviour
     }
 
 	/// <summary>
-	/// Stops at the first entry not yet behind left or without a live object, so culling never
+	/// Stops at the first entry not yet behind left or not yet spawned, so culling never
 	/// passes the spawning cursor.
 	/// </summary>
 	void UpdateCulling(float left, float right)
@@ -51,9 +51,10 @@ public class KSpawner : MonoBehaviour
 		while (_cullingIndex < _spawnInfoLength)
 		{
 			SpawnInfo info = _spawnInfos[_cullingIndex];
-			if (GetKey(info.position) < left && info.gameObject)
+			if (GetKey(info.position) < left && _cullingIndex < _spawningIndex)
 			{
-				Destroy(info.gameObject);
+				if (info.gameObject)
+					Destroy(info.gameObject);
 				info.gameObject = null;
 				_cullingIndex++;
 			}
