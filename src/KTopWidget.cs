@@ -210,8 +210,8 @@ public class KTopWidget : KNGUIWidget
             _coin = KGameState.Coin;
             _coinLabel.text = _coin.ToString();
         }
-        // Positive lives show their count with sprite "65", and the cache only ever records
-        // positive values.
+        // Positive lives show their count with sprite "65"; the cache is set to zero while lives
+        // are zero.
         if (_life != KUser.gameLife && KUser.gameLife > 0)
         {
             _life = KUser.gameLife;
@@ -222,6 +222,7 @@ public class KTopWidget : KNGUIWidget
         // string, rewritten every frame.
         if (KUser.gameLife == 0)
         {
+            _life = 0;
             _lifeSprite.spriteName = "117";
             _lifeLabel.text = KLife.Instance.ToString();
         }
