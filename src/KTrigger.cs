@@ -1,8 +1,8 @@
 /*
  * Keyed trigger: on entry, key picks one action on the game mode, camera, movement or player,
  * using value1, value2 and bool1 as arguments. The object then deactivates itself. Only
- * fixCameraMinY leaves it active, keeping the camera floor at this object's height until the exit
- * handler resets it.
+ * fixCameraMinY and the drift keys leave it active; fixCameraMinY keeps the camera floor at this
+ * object's height until the exit handler resets it.
  */
 using UnityEngine;
 
@@ -21,7 +21,7 @@ public class KTrigger : MonoBehaviour {
 			return;
 		}
 		
-		// Reset on every entry so that only the fixCameraMinY case keeps the object active.
+		// Reset on every entry so that only the fixCameraMinY and drift cases keep the object active.
 		needUpdate = false;
 		switch(key)
 		{
@@ -75,6 +75,12 @@ public class KTrigger : MonoBehaviour {
 			needUpdate = true;
 			break;
 
+		case "startDriftL":
+		case "startDriftR":
+		case "endDrift":
+			needUpdate = true;
+			break;
+
 		case "exitMiniGameGlod":
 			KIGameMode.Instance.RemoveSkillEffect(KIGameMode.SkillEffectName.MiniGame_Gold);
 			break;	
@@ -97,7 +103,7 @@ public class KTrigger : MonoBehaviour {
 	Transform _transform;
 	bool needUpdate = false;
 	
-	void OnTirggerStay(Collider col){
+	void OnTriggerStay(Collider col){
 		if(col.GetComponent<KMovingForward>() != null)
 		{
 			return;
