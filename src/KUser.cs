@@ -755,9 +755,9 @@ public class KUser : MonoBehaviour {
 			int rLife = KLevelManager.Instance.loadLevel.requiredLife;
 			int rCoin = KLevelManager.Instance.loadLevel.requiredMoney;
 			
-			// KLife.Use is evaluated first, and the coin check runs only after it succeeds. Coins
+			// The coin check is evaluated first, and KLife.Use runs only after it succeeds. Coins
 			// are deducted only when both pass; otherwise code 14 is reported.
-			if (KLife.Use(rLife) && KGameState.Coin >= rCoin)
+			if (KGameState.Coin >= rCoin && KLife.Use(rLife))
 			{
 				KGameState.Coin -= rCoin;
 				if (callback != null)
