@@ -45,12 +45,12 @@ public static class KUtils
 
     public static int SetHighShort(short high, int intval)
     {
-        return (high << 16) + (short)intval;
+        return (high << 16) + (intval & 0xFFFF);
     }
 
     public static int SetLowShort(short low, int intval)
     {
-        return low + ((intval >> 16) << 16);
+        return (low & 0xFFFF) + ((intval >> 16) << 16);
     }
 
     public static int ToInt(this string value)
