@@ -67,13 +67,16 @@ public class WaveWater : MonoBehaviour {
 		Vector2 tUv1;
 		Vector2 tUv2;
 		int id;
+		Vector3[] verts = mesh.vertices;
+		Vector2[] uvs = mesh.uv;
+		int[] tris = mesh.triangles;
 		totalPoint = mesh.vertices.Length;
 		for (int index1 = totalPoint; index1-->0;){
-			tempVec1 = mesh.vertices[index1];
-			tUv1 = mesh.uv[index1];
+			tempVec1 = verts[index1];
+			tUv1 = uvs[index1];
 			for (int index2 = index1; index2-->0;) {
-				tempVec2 = mesh.vertices[index2];
-				tUv2 = mesh.uv[index2];
+				tempVec2 = verts[index2];
+				tUv2 = uvs[index2];
 				// In ZX mode, x is multiplied by 100000 so it outweighs z, and z only decides
 				// between vertices with equal x.
 				if ((vSortMode==VSortMode.Y&&tempVec1.y < tempVec2.y)|| (vSortMode==VSortMode.ZX&& tempVec1.z + tempVec1.x *100000 < tempVec2.z+ tempVec2.x*100000)) {
@@ -82,14 +85,18 @@ public class WaveWater : MonoBehaviour {
 					tempVec1 = tVec;
 					tUv = tUv2;
 					tUv2 = tUv1;
-					tUv1 = tUv2;
+					tUv1 = tUv;
+					verts[index1] = tempVec1;
+					verts[index2] = tempVec2;
+					uvs[index1] = tUv1;
+					uvs[index2] = tUv2;
 
-					for (int index3 = mesh.tangents.Length;index3-- > 0;) {
-						id = mesh.triangles[index3];
+					for (int index3 = tris.Length;index3-- > 0;) {
+						id = tris[index3];
 						if (id == index1) {
-							mesh.triangles[index3] = index2;
+							tris[index3] = index2;
 						}else if (id == index2) {
-							mesh.triangles[index3] = index1;
+							tris[index3] = index1;
 						}
 					}
 						
@@ -97,6 +104,9 @@ public class WaveWater : MonoBehaviour {
 			}
 			tempVec1.y = 0;
 		}
+		mesh.vertices = verts;
+		mesh.uv = uvs;
+		mesh.triangles = tris;
 		baseVertices = mesh.vertices;
 		
 		resultVertice = new Vector3[totalPoint];		
