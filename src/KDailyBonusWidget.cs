@@ -333,6 +333,7 @@ public class KDailyBonusWidget : KNGUIWidget
 	}
 	
 	void ClickGet(GameObject button){
+		KUINetwork.Callback -= GetCallback;
 		KUINetwork.Callback += GetCallback;
 		KUINetwork.Reward(KPacketReward.RewardType.DaySign,0);
 	}
