@@ -381,7 +381,7 @@ public class KGameEndWidget : KNGUIWidget
             {
                 playerLevelAd = 0;
             }
-            _expPlayerLevelLabel.text = "+" + ((playerLevelAd) * 100).ToString().Split('.')[0] + "%";
+            _expPlayerLevelLabel.text = "+" + ((playerLevelAd) * 100).ToString().Split('.', ',')[0] + "%";
             _scoreStartTime = Time.time;
             _nowTime = Time.time;
             _flag2 = true;
@@ -445,7 +445,7 @@ public class KGameEndWidget : KNGUIWidget
             {
                 s = 0;
             }
-            _awardContent.text = "+" + ((s) * 100).ToString().Split('.')[0] + "%";
+            _awardContent.text = "+" + ((s) * 100).ToString().Split('.', ',')[0] + "%";
 
             _diffBg.SetActive(true);
             float scale = KLevelManager.Instance.loadLevel.degreeOfDifficulty >= 1 ? KLevelManager.Instance.loadLevel.degreeOfDifficulty : 1f;
@@ -464,7 +464,7 @@ public class KGameEndWidget : KNGUIWidget
             if (expCo > 0 && (int)(expCo * 100) > 0)
             {
                 _awardCoinSprite.SetActive(true);
-                _expCoinLabel.text = "+" + ((expCo) * 100).ToString().Split('.')[0] + "%";
+                _expCoinLabel.text = "+" + ((expCo) * 100).ToString().Split('.', ',')[0] + "%";
             }
             getLadderScore();
             _nowTime = Time.time;
