@@ -106,7 +106,10 @@ public class MapTests
 		Assert.NotNull(Open<KItemWidget>());
 		Assert.Equal("购买失败", Text(Open<KDialogWidget>().gameObject, "contentLabel"));
 		KGameState.Coin = coins;
+		// lives back to the count shown before they ran out show as a count again, not the clock
 		KLife.Life = lives;
+		Engine.Frame();
+		Assert.Equal(lives.ToString(), Text(Open<KTopWidget>().gameObject, "lifeLabel"));
 	}
 
 	// The parent-mode map as the character screen opens it: swipe to the next card and back, flip

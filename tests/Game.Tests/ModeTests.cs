@@ -92,6 +92,23 @@ public class ModeTests
 	}
 
 	[Fact]
+	public void TheBossFightStartsAndCountsDownOnAPhoneThatWritesADecimalComma()
+	{
+		System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+		System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+		try
+		{
+			StartFromParentMap(0);
+			Engine.Run(3f);
+			Assert.True(int.Parse(Text("KGameTRWidget(Clone)/middle/timeLabel/intLabel")) < 90);
+		}
+		finally
+		{
+			System.Globalization.CultureInfo.CurrentCulture = culture;
+		}
+	}
+
+	[Fact]
 	public void TheCarChangesLaneHitsChickensAndEndsWhenTheTimeRunsOutWithItsStarsSaved()
 	{
 		StartFromParentMap(1, () => KGameState.SetInt("lv_World0-02", 1));

@@ -91,6 +91,10 @@ public class RunTests
 		Assert.Equal(height / 2f, player.boxCollider.size.y);
 		Run(player.kPlayerController.rollTime + 0.5f);
 		Assert.Equal(height, player.boxCollider.size.y);
+
+		// a stroke straight up jumps too
+		Swipe(0f, 200f);
+		Assert.True(player.kPlayerController.movePosition.y > 3f);
 	}
 
 	[Fact]

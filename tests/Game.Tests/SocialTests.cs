@@ -117,10 +117,12 @@ public class SocialTests
 		GameHost.Click("freePackButton");
 		Assert.Empty(Open<KLimitedRewardWidget>().GetComponentsInChildren<KFreeItem>()); // the online defaults offer none
 
-		WithOnlineConfig("freeCoinPackIOS=true\n", () =>
+		// one partner app, written with a closing ';'
+		WithOnlineConfig("freeCoinPackIOS=true\napp_list=YNJ,1,20;\n", () =>
 		{
 			ToMain();
 			GameHost.Click("freePackButton");
+			Assert.Equal(2, Open<KLimitedRewardWidget>().GetComponentsInChildren<KFreeItem>().Length);
 			int coins = KGameState.Coin;
 			Assert.Equal("免费", Text("KFreeItem(Clone)/middle/coinFreePack/getTitle"));
 			string log = Logged(() => GameHost.Click("coinFreePack"));
