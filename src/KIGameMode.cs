@@ -587,7 +587,7 @@ public class KIGameMode {
 		{
 			if (KSoundManager.Instance._musicEnable)
 				return;
-			if (KQuality.Instance._deviceLevel > 0)
+			if (KQuality.DeviceLevel > 0)
 				KGameSource.Instance.PlaySound("foot" + Random.Range(1, 5));
 		}
 	}
