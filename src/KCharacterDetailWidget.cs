@@ -792,7 +792,7 @@ public class KCharacterDetailWidget : KNGUIWidget
 			break;
 		case 15:
 			KNGUIConfigs.zalroniaCoupon3 = true;
-			_zalroniaMoney = 50;
+			_zalroniaMoney = 30;
 			break;
 		default:
 			break;
