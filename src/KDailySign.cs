@@ -100,17 +100,17 @@ public class KDailySign : MonoBehaviour
 	public void Sign()
 	{
 		DateTime date = DateTime.Now.Date;
-		DateTime dateTime = KGameState.GetDateTime(this.signKey);
-		int num = ((int)(date.DayOfWeek - 1 + 7)) % 7;
-		int num2 = ((int)(dateTime.DayOfWeek - 1 + 7)) % 7;
-		int num3 = (date - dateTime).Days;
-		bool flag = num3 > 7 || num - num2 <= 0;
-		if (num3 < 0)
+		DateTime lastSignDate = KGameState.GetDateTime(this.signKey);
+		int today = ((int)(date.DayOfWeek - 1 + 7)) % 7;
+		int lastSignDay = ((int)(lastSignDate.DayOfWeek - 1 + 7)) % 7;
+		int daysSinceSign = (date - lastSignDate).Days;
+		bool newWeek = daysSinceSign > 7 || today - lastSignDay <= 0;
+		if (daysSinceSign < 0)
 		{
 			return;
 		}
-		this._currDay = num;
-		if (num3 > 0 && flag)
+		this._currDay = today;
+		if (daysSinceSign > 0 && newWeek)
 		{
 			this._currStatus = 0;
 			KGameState.SetInt(this.signKey, this._currStatus);
@@ -147,30 +147,30 @@ public class KDailySign : MonoBehaviour
 
 	private void Check()
 	{
-		int num = 0;
+		int signedDays = 0;
 		for (int i = 0; i < 7; i++)
 		{
 			if ((this._currStatus & 1 << i) != 0)
 			{
-				num++;
+				signedDays++;
 			}
 		}
-		int num2 = -1;
-		if (num == 3)
+		int addAward = -1;
+		if (signedDays == 3)
 		{
-			num2 = 0;
+			addAward = 0;
 		}
-		else if (num == 5)
+		else if (signedDays == 5)
 		{
-			num2 = 1;
+			addAward = 1;
 		}
-		else if (num == 7)
+		else if (signedDays == 7)
 		{
-			num2 = 2;
+			addAward = 2;
 		}
-		if (num2 != -1)
+		if (addAward != -1)
 		{
-			KDailySign.Award award = this.addAwards[num2];
+			KDailySign.Award award = this.addAwards[addAward];
 			if (award.coin != 0)
 			{
 				KGameState.Coin += award.coin;
@@ -198,15 +198,15 @@ public class KDailySign : MonoBehaviour
 	private void Start()
 	{
 		DateTime date = DateTime.Now.Date;
-		DateTime dateTime = KGameState.GetDateTime(this.signKey);
-		int num = ((int)(date.DayOfWeek - 1 + 7)) % 7;
-		int num2 = ((int)(dateTime.DayOfWeek - 1 + 7)) % 7;
-		int num3 = (date - dateTime).Days;
-		bool flag = num3 > 7 || num - num2 <= 0;
-		if (num3 >= 0)
+		DateTime lastSignDate = KGameState.GetDateTime(this.signKey);
+		int today = ((int)(date.DayOfWeek - 1 + 7)) % 7;
+		int lastSignDay = ((int)(lastSignDate.DayOfWeek - 1 + 7)) % 7;
+		int daysSinceSign = (date - lastSignDate).Days;
+		bool newWeek = daysSinceSign > 7 || today - lastSignDay <= 0;
+		if (daysSinceSign >= 0)
 		{
-			this._currDay = num;
-			if (num3 > 0 && flag)
+			this._currDay = today;
+			if (daysSinceSign > 0 && newWeek)
 			{
 				this._currStatus = 0;
 				KGameState.SetInt(this.signKey, this._currStatus);

@@ -36,22 +36,22 @@ public class KFileManager
 			string[] files = KFileUtils.GetFiles(sourcePath, KFileUtils.profilesFileEx);
 			for (int i = 0; i < files.Length; i++)
 			{
-				string text = files[i];
-				string fileName = KFileUtils.GetFileName(text);
-				string text2 = KFileUtils.Combine(destPath, fileName);
-				if (!KFileUtils.Exists(text2) || ((flags & KFileManager.MigrateFlags.Priority) != 0 && KFileUtils.GetLastWriteTime(text2) < KFileUtils.GetLastWriteTime(text)))
+				string sourceFile = files[i];
+				string fileName = KFileUtils.GetFileName(sourceFile);
+				string destFile = KFileUtils.Combine(destPath, fileName);
+				if (!KFileUtils.Exists(destFile) || ((flags & KFileManager.MigrateFlags.Priority) != 0 && KFileUtils.GetLastWriteTime(destFile) < KFileUtils.GetLastWriteTime(sourceFile)))
 				{
-					byte[] fileBytes = KFileUtils.ReadAllBytes(text);
+					byte[] fileBytes = KFileUtils.ReadAllBytes(sourceFile);
 					KProfiles kProfiles = KProfiles.Load(fileBytes, false, DateTime.MinValue);
 					if (kProfiles != null)
 					{
-						if ((flags & KFileManager.MigrateFlags.Merge) != 0 && KFileUtils.Exists(text2))
+						if ((flags & KFileManager.MigrateFlags.Merge) != 0 && KFileUtils.Exists(destFile))
 						{
-							byte[] fileBytes2 = KFileUtils.ReadAllBytes(text2);
+							byte[] fileBytes2 = KFileUtils.ReadAllBytes(destFile);
 							KProfiles kProfiles2 = KProfiles.Load(fileBytes2, false, DateTime.MinValue);
 							if (kProfiles2 == null)
 							{
-								KLog.LogError("Unable to load dest profiles: " + text2);
+								KLog.LogError("Unable to load dest profiles: " + destFile);
 								continue;
 							}
 							kProfiles.Merge(kProfiles2);
@@ -59,16 +59,16 @@ public class KFileManager
 						using (MemoryStream memoryStream = new MemoryStream())
 						{
 							kProfiles.WriteToStreamAndEncrypt(memoryStream);
-							KFileUtils.WriteAllBytes(text2, memoryStream.ToArray());
+							KFileUtils.WriteAllBytes(destFile, memoryStream.ToArray());
 							if ((flags & KFileManager.MigrateFlags.Replace) != 0)
 							{
-								KFileUtils.Move(text, text + "_backup");
+								KFileUtils.Move(sourceFile, sourceFile + "_backup");
 							}
 						}
 					}
 					else
 					{
-						KLog.LogError("Unable to load source profiles: " + text);
+						KLog.LogError("Unable to load source profiles: " + sourceFile);
 					}
 				}
 			}
