@@ -88,47 +88,47 @@ public class KFileManager
 	{
 		if (!string.IsNullOrEmpty(KFileManager.localDocumentsPath))
 		{
-			string text = KFileUtils.Combine(KFileManager.localDocumentsPath, fileName);
+			string localFile = KFileUtils.Combine(KFileManager.localDocumentsPath, fileName);
 			try
 			{
-				if (KFileUtils.Exists(text))
+				if (KFileUtils.Exists(localFile))
 				{
-					KFileUtils.Delete(text);
+					KFileUtils.Delete(localFile);
 				}
 			}
 			catch (Exception ex)
 			{
-				KLog.LogError("Failed to delete local file: " + text + ", " + ex.Message);
+				KLog.LogError("Failed to delete local file: " + localFile + ", " + ex.Message);
 			}
 		}
 		if (!string.IsNullOrEmpty(KFileManager.backupDocumentsPath))
 		{
-			string text2 = KFileUtils.Combine(KFileManager.backupDocumentsPath, fileName);
+			string backupFile = KFileUtils.Combine(KFileManager.backupDocumentsPath, fileName);
 			try
 			{
-				if (KFileUtils.Exists(text2))
+				if (KFileUtils.Exists(backupFile))
 				{
-					KFileUtils.Delete(text2);
+					KFileUtils.Delete(backupFile);
 				}
 			}
 			catch (Exception ex2)
 			{
-				KLog.LogError("Failed to delete backup file: " + text2 + ", " + ex2.Message);
+				KLog.LogError("Failed to delete backup file: " + backupFile + ", " + ex2.Message);
 			}
 		}
 		if (!string.IsNullOrEmpty(KFileManager.serverDocumentsPath))
 		{
-			string text3 = KFileUtils.Combine(KFileManager.serverDocumentsPath, fileName);
+			string serverFile = KFileUtils.Combine(KFileManager.serverDocumentsPath, fileName);
 			try
 			{
-				if (KFileUtils.Exists(text3))
+				if (KFileUtils.Exists(serverFile))
 				{
-					KFileUtils.Delete(text3);
+					KFileUtils.Delete(serverFile);
 				}
 			}
 			catch (Exception ex3)
 			{
-				KLog.LogError("Failed to delete file from server: " + text3 + ", " + ex3.Message);
+				KLog.LogError("Failed to delete file from server: " + serverFile + ", " + ex3.Message);
 			}
 		}
 	}
@@ -143,19 +143,19 @@ public class KFileManager
 		}
 		if (!string.IsNullOrEmpty(KFileManager.serverDocumentsPath))
 		{
-			string text = KFileUtils.Combine(KFileManager.serverDocumentsPath, fileName);
+			string serverFile = KFileUtils.Combine(KFileManager.serverDocumentsPath, fileName);
 			try
 			{
-				if (KFileUtils.Exists(text))
+				if (KFileUtils.Exists(serverFile))
 				{
 					saveToServer = true;
-					serverDate = KFileUtils.GetLastWriteTime(text);
-					return KFileUtils.ReadAllBytes(text);
+					serverDate = KFileUtils.GetLastWriteTime(serverFile);
+					return KFileUtils.ReadAllBytes(serverFile);
 				}
 			}
 			catch (Exception ex)
 			{
-				KLog.LogError("Failed to load server file: " + text + ", " + ex.Message);
+				KLog.LogError("Failed to load server file: " + serverFile + ", " + ex.Message);
 			}
 		}
 		return null;
@@ -165,37 +165,37 @@ public class KFileManager
 	{
 		if (!string.IsNullOrEmpty(KFileManager.localDocumentsPath))
 		{
-			string text = KFileUtils.Combine(KFileManager.localDocumentsPath, fileName);
+			string localFile = KFileUtils.Combine(KFileManager.localDocumentsPath, fileName);
 			try
 			{
-				KFileUtils.WriteAllBytes(text, bytes);
+				KFileUtils.WriteAllBytes(localFile, bytes);
 			}
 			catch (Exception ex)
 			{
-				Debug.LogError("Failed to save local file: " + text + ", " + ex.Message);
+				Debug.LogError("Failed to save local file: " + localFile + ", " + ex.Message);
 			}
 		}
 		if (!string.IsNullOrEmpty(KFileManager.backupDocumentsPath))
 		{
-			string text2 = KFileUtils.Combine(KFileManager.backupDocumentsPath, fileName);
+			string backupFile = KFileUtils.Combine(KFileManager.backupDocumentsPath, fileName);
 			try
 			{
-				KFileUtils.WriteAllBytes(text2, bytes);
+				KFileUtils.WriteAllBytes(backupFile, bytes);
 			}
 			catch (Exception ex2)
 			{
-				KLog.LogError("Failed to save backup file: " + text2 + ", " + ex2.Message);
+				KLog.LogError("Failed to save backup file: " + backupFile + ", " + ex2.Message);
 			}
 		}
 		if (saveToServer && !string.IsNullOrEmpty(KFileManager.serverDocumentsPath))
 		{
-			string text3 = KFileUtils.Combine(KFileManager.serverDocumentsPath, fileName);
+			string serverFile = KFileUtils.Combine(KFileManager.serverDocumentsPath, fileName);
 			try
 			{
-				if (!KFileUtils.Exists(text3) || KFileUtils.GetLastWriteTime(text3) < serverDate)
+				if (!KFileUtils.Exists(serverFile) || KFileUtils.GetLastWriteTime(serverFile) < serverDate)
 				{
-					KFileUtils.WriteAllBytes(text3, bytes);
-					serverDate = KFileUtils.GetLastWriteTime(text3);
+					KFileUtils.WriteAllBytes(serverFile, bytes);
+					serverDate = KFileUtils.GetLastWriteTime(serverFile);
 					saveToServer = true;
 				}
 				else
@@ -205,7 +205,7 @@ public class KFileManager
 			}
 			catch (Exception ex3)
 			{
-				KLog.LogError("Failed to save server file: " + text3 + ", " + ex3.Message);
+				KLog.LogError("Failed to save server file: " + serverFile + ", " + ex3.Message);
 			}
 		}
 	}
@@ -214,32 +214,32 @@ public class KFileManager
 	{
 		if (!string.IsNullOrEmpty(KFileManager.localDocumentsPath))
 		{
-			string text = KFileUtils.Combine(KFileManager.localDocumentsPath, fileName);
+			string localFile = KFileUtils.Combine(KFileManager.localDocumentsPath, fileName);
 			try
 			{
-				if (KFileUtils.Exists(text))
+				if (KFileUtils.Exists(localFile))
 				{
-					return KFileUtils.ReadAllBytes(text);
+					return KFileUtils.ReadAllBytes(localFile);
 				}
 			}
 			catch (Exception ex)
 			{
-				KLog.LogError("Failed to load local file: " + text + ", " + ex.Message);
+				KLog.LogError("Failed to load local file: " + localFile + ", " + ex.Message);
 			}
 		}
 		if (!string.IsNullOrEmpty(KFileManager.backupDocumentsPath))
 		{
-			string text2 = KFileUtils.Combine(KFileManager.backupDocumentsPath, fileName);
+			string backupFile = KFileUtils.Combine(KFileManager.backupDocumentsPath, fileName);
 			try
 			{
-				if (KFileUtils.Exists(text2))
+				if (KFileUtils.Exists(backupFile))
 				{
-					return KFileUtils.ReadAllBytes(text2);
+					return KFileUtils.ReadAllBytes(backupFile);
 				}
 			}
 			catch (Exception ex2)
 			{
-				KLog.LogError("Failed to load backup file: " + text2 + ", " + ex2.Message);
+				KLog.LogError("Failed to load backup file: " + backupFile + ", " + ex2.Message);
 			}
 		}
 		return null;
