@@ -146,10 +146,10 @@ public class KPickCharacherWidget : KNGUIWidget
 
     private void Left()
     {
-        this._button.SetActive(false);
-        this._buttonLabel.gameObject.SetActive(false);
         if (!_changing && _currIndex < (this._playerArr.Length / 2) - 1)
         {
+            this._button.SetActive(false);
+            this._buttonLabel.gameObject.SetActive(false);
             _currIndex++;
             _changing = true;
 
@@ -165,10 +165,10 @@ public class KPickCharacherWidget : KNGUIWidget
 
     private void Right()
     {
-        this._button.SetActive(false);
-        this._buttonLabel.gameObject.SetActive(false);
         if (!_changing && _currIndex > 0)
         {
+            this._button.SetActive(false);
+            this._buttonLabel.gameObject.SetActive(false);
             _currIndex--;
             _changing = true;
 
