@@ -379,7 +379,7 @@ public class KPlayerController : kMoveController {
 				
 				case KPiece.Type.Tri3:
 					
-						
+						kTrackCur = KTerrain.Instance.GetTrackByIndex(KTrack.Index.Middle);
 						switch(KTerrain.Instance.currPiece.pieceToken)
 						{
 						case KPiece.Token.Ropeway:
@@ -403,7 +403,6 @@ public class KPlayerController : kMoveController {
 							break;
 							
 						}
-						kTrackCur = KTerrain.Instance.GetTrackByIndex(KTrack.Index.Middle);
 				break;
 
 				case KPiece.Type.Bil:
