@@ -50,6 +50,7 @@ public class KMoveFly : KIMove
         KPC.transformHelper.forward = KPC.moveDir;
         if (changeWayAble)
         {
+            _flipX = Input.acceleration.x;
             _flipX = Mathf.Max(-0.3f, _flipX);
             _flipX = Mathf.Min(0.3f, _flipX);
             realPos += ((_flipX / 0.3f * offset) - realPos) * 0.08f;

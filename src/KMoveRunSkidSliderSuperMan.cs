@@ -957,6 +957,7 @@ public class KMoveSlider : KIMove
 
         if (KIMove.changeWayAble)
         {
+            _flipX = Input.acceleration.x;
             if (Mathf.Abs(_flipX) > 0.1f)
             {
                 _changeWaySpeed += ((_flipX - 0.1f) / 0.2f) * 0.5f;

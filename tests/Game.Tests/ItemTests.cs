@@ -276,6 +276,9 @@ public class ItemTests
 		Assert.False(player.isOnWave);
 		RunTo("itemSlider");
 		RunUntil(() => player.kPlayerController.moveType == KPlayerController.MoveType.Slider, 1f);
+		Input.SetAcceleration(new Vector3(0.5f, 0f, -1f)); // the slider steers by the tilt
+		RunUntil(() => player.kPlayerController.way == 1, 1f);
+		Input.SetAcceleration(new Vector3(0f, 0f, -1f));
 		RunTo("itemBonusTime1");
 		RunUntil(() => player.kPlayerController.moveType == KPlayerController.MoveType.Run, 1f);
 	}
