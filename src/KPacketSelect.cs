@@ -2,7 +2,7 @@
  * Online request that selects a pet or player. The caller constructs it with a type and callback,
  * calls Init with the item id, and queues it. GenerateData writes the enum's numeric value as the
  * request code. HandlingData, once the base handling succeeds, stores the chosen item's name in
- * KUser.selectPet or KUser.selectPlayer.
+ * KUser.selectPet or KUser.selectPlayer, then reports success.
  */
 using UnityEngine;
 using System.Collections;
@@ -57,6 +57,7 @@ public class KPacketSelect : KNetPacket
 					KUser.selectPlayer = player.itemName;
 				}
 			}
+			SuccessCallBack();
 			return true;
 		}
 		return false;

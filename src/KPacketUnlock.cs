@@ -32,6 +32,7 @@ public class KPacketUnlock : KNetPacket
 	public override bool HandlingData (Hashtable data)
 	{
 		if (base.HandlingData(data)) {
+			SuccessCallBack();
 			return true;
 		}
 		return false;
