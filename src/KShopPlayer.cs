@@ -123,8 +123,8 @@ public class KShopPlayer : KShopUpgradeProduct {
 
   public override void UpgradeFull ()
 	{
-		base.UpgradeFull ();
 		_upgradeFull = true;
+		base.UpgradeFull ();
 		if (KPurchasingItemManager.Instance != null) {
 			KCharacterPropertyItem item = KPurchasingItemManager.Instance.GetPurchasingItemByName (itemName) as KCharacterPropertyItem;
 			if(item != null && item.currentItemLevel >= item.multipleJumpLevel) {
