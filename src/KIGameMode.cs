@@ -1367,6 +1367,11 @@ public class KIGameMode {
 					KMiniGameManager.Instance.startMiniGame(duration, KMiniGameManager.MiniGameType.SuperMan);
 					break;
 
+				case SkillEffectName.MiniGame_Flight:
+					state = -1;
+					KMiniGameManager.Instance.startMiniGame(duration, KMiniGameManager.MiniGameType.Flight);
+					break;
+
 				case SkillEffectName.MiniGame_Flight2:
 					state = -1;
 					KMiniGameManager.Instance.startMiniGame(duration, KMiniGameManager.MiniGameType.Flight2);
