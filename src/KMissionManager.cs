@@ -316,7 +316,7 @@ public class KMissionManager : MonoBehaviour
 			}
 			else if(mission.category == "unlock_YangYangyang")
 			{
-				KShopPlayer shopPlayer = KShop.Instance.GetProduct("Player_03") as KShopPlayer;
+				KShopPlayer shopPlayer = KShop.Instance.GetProduct("Player_07") as KShopPlayer;
 				mission.currValue = shopPlayer.currLevel;
 			}
 			else if(mission.category == "unlock_YaoMing")
