@@ -59,7 +59,7 @@ public class KLadderDialogWidget : KNGUIWidget
         {
             KNGUIController.Instance.OpenDialog("昵称最长为7个汉字", null, "知道了", false, 0f);
         }
-        else if (_sensitiveWords.Contains(_inputLabel.value))
+        else if (System.Array.Exists(_sensitiveWords.Split(','), word => _inputLabel.value.Contains(word)))
         {
             KNGUIController.Instance.OpenDialog("昵称包含敏感词，请重新输入", null, "知道了", false, 0f);
         }

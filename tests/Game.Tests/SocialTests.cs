@@ -48,7 +48,7 @@ public class SocialTests
 		GameHost.Click("rankButton");
 		Assert.Equal("进入天梯前给自己取一个名字吧", Text("KLadderDialogWidget(Clone)/middle/aboutLabel"));
 
-		UICamera.Type(UICamera.Find("inputLabel"), "管理员");
+		UICamera.Type(UICamera.Find("inputLabel"), "我是管理员"); // a name that holds a listed word
 		GameHost.Click("KLadderDialogWidget(Clone)/middle/okButton");
 		Assert.Equal("昵称包含敏感词，请重新输入", Text("KDialogWidget(Clone)/middle/contentLabel"));
 		Assert.Equal(string.Empty, KLeaderboard.Instance.myName);
